@@ -1,0 +1,45 @@
+using UnityEngine;
+
+[RequireComponent(typeof(SpriteRenderer))]
+public class AnimFrameSP : MonoBehaviour {
+	public Sprite[] frames;
+	public float rate;
+	public bool ignoreIG = false;
+	
+	private bool _anim = false;
+	
+	private int c = 0;
+	
+	private SpriteRenderer _i;
+	
+	private float _factor;
+	
+	private SpriteRenderer I{get{
+		if(_i == null){
+			_i = GetComponent<SpriteRenderer>();
+		}
+		return _i;
+	}}
+	
+	private void Update(){
+		// Frames freeze while the game is not playing unless ignoreIG is set; disabling the object
+		// also stops them.
+		if(!_anim || (!GameScript.Playing && !ignoreIG))return;
+		
+		_factor += Time.deltaTime;
+		if(_factor > rate){
+			c ++;
+			// c keeps counting and the modulo wraps it onto frames, which must not be empty.
+			I.sprite = frames[c%frames.Length];
+			_factor = 0f;
+		}
+	}
+	
+	private void OnEnable(){
+		_anim = true;
+	}
+
+	private void OnDisable(){
+		_anim = false;
+	}
+}
