@@ -38,6 +38,16 @@ public class AbstractBonusMalus : MonoBehaviour {
 		transform.localScale = startScale;
 	}
 	
+	/// <summary>
+	/// Drops it at a random point of the play area, at its base scale, and pulses it in.
+	/// </summary>
+	protected void Drop(){
+		transform.localPosition = new Vector2(Random.Range(-205f,205f),Random.Range(-330f,260f));
+		transform.localScale = new Vector2(50f,50f);
+		rigidBody.WakeUp();
+		StartCoroutine(ScaleUp());
+	}
+	
 	public virtual void DeleteMe(){
 		// Without a Rigidbody2D the object is not destroyed.
 		if(rigidBody == null)return;

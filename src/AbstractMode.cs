@@ -381,7 +381,7 @@ public abstract class AbstractMode : MonoBehaviour
 		rT.localScale = Vector3.one;
 		rT.position = p;
 		rT.sizeDelta = new Vector2(150,150);
-		go.GetComponent<FeedbackScript>().Set(rT.localPosition, s);
+		go.GetComponent<FeedbackScript>().Set(rT.localPosition, s, true);
 	}
 
 	public virtual void CheckHitBonus(RaycastHit2D hit, bool onlymed = false)

@@ -844,7 +844,7 @@ public class Classic : AbstractMode {
 		if (first_tuto && check_medicine)
 		{
 			AbstractBonusMalus amb = hit.collider.GetComponent<AbstractBonusMalus>();
-			if (amb == null || amb.type != Enums.eBonusMalus.Medicine) return;
+			if (amb == null || amb.type != Enums.eBonus.Med) return;
 			
 			check_medicine = false;
 			GetComponent<TutoScript>().CloseTuto();
