@@ -85,11 +85,9 @@ public static class Shell
 		return sb.ToString();
 	}
 
-	static void Board(StringBuilder sb)
+	/// <summary>The groups as a player sees them: touching live bubbles of one colour, numbered from 1.</summary>
+	public static Dictionary<Bubble, int> Groups(Bubble[] bubbles)
 	{
-		var bubbles = UnityEngine.Object.FindObjectsOfType<Bubble>();
-		if (bubbles.Length == 0) return;
-		// groups as a player sees them: touching live bubbles of one colour
 		var group = new Dictionary<Bubble, int>();
 		int groups = 0;
 		foreach (var b in bubbles)
@@ -108,6 +106,14 @@ public static class Shell
 					todo.Push(o);
 				}
 		}
+		return group;
+	}
+
+	static void Board(StringBuilder sb)
+	{
+		var bubbles = UnityEngine.Object.FindObjectsOfType<Bubble>();
+		if (bubbles.Length == 0) return;
+		var group = Groups(bubbles);
 		var size = group.GroupBy(p => p.Value).ToDictionary(g => g.Key, g => g.Count());
 		sb.AppendLine("board: " + bubbles.Length + " bubbles");
 		foreach (var b in bubbles.OrderByDescending(b => b.transform.position.y))
@@ -124,7 +130,8 @@ public static class Shell
 		}
 		foreach (var bm in UnityEngine.Object.FindObjectsOfType<AbstractBonusMalus>())
 		{
-			string extra = bm is ColorBomb cb ? " " + cb.color : bm is Malus.Speakers sp && sp.bliking ? " bliking" : "";
+			string extra = bm is ColorBomb cb ? " " + cb.color : bm is Malus.Speakers sp && sp.bliking ? " bliking"
+				: bm is Medicine med && med.outline.activeSelf ? " outlined" : "";
 			sb.AppendLine("  " + (bm.type == Enums.eBonus.Speakers || bm.type == Enums.eBonus.ColorBomb ? "malus " : "bonus ") + bm.type + " " + Pos(bm.transform) + extra);
 		}
 		foreach (var sq in UnityEngine.Object.FindObjectsOfType<Malus.Square>()) sb.AppendLine("  malus Square " + Pos(sq.transform));

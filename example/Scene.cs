@@ -426,9 +426,10 @@ public class Scene
 		Add<Malus.Square>(square);
 		globals.SquarePrefab = Host.MakePrefab(square);
 
+		// Classic parents it keeping its world scale, so the prefab holds its size in the world
 		var trophy = New("Trophy", null);
-		trophy.transform.localScale = new Vector3(50, 50, 50);
-		Add<Rigidbody2D>(trophy);
+		trophy.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+		Add<Rigidbody2D>(trophy).mass = 0.1f;
 		Add<CircleCollider2D>(trophy).radius = 1f;
 		Add<SpriteRenderer>(trophy).sprite = new Sprite("trophy");
 		Add<Trophy>(trophy);

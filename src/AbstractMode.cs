@@ -141,6 +141,7 @@ public abstract class AbstractMode : MonoBehaviour
 		gotMed = false;
 		first_bomb = false;
 		first_speaker = false;
+		first_inflating = false;
 		spawn_explosive = 0;
 		highlighted = new List<Bubble> ();
         inactivity = 0f;
@@ -640,6 +641,7 @@ public abstract class AbstractMode : MonoBehaviour
 			// ends.
 			next_inflating = UnityEngine.Random.Range (2f, 8f);
 			spawn_inflating = 0f;
+			first_inflating = true;
 		}		
 	}
 		

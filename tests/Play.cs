@@ -1,7 +1,10 @@
 // Helpers shared by the tests: a scene loaded through the example's scene class, with its own
 // preferences file, driven by the host's commands.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -27,4 +30,46 @@ public static class Play
 	}
 
 	public static void NoErrors() { Assert.Empty(Host.Errors); }
+}
+
+public static class Board
+{
+	public static Bubble[] Bubbles() { return UnityEngine.Object.FindObjectsOfType<Bubble>(); }
+
+	/// <summary>Bubbles that have settled on screen.</summary>
+	public static Bubble[] Settled() { return Bubbles().Where(b => !b.falling && b.transform.position.y < 6f).ToArray(); }
+
+	/// <summary>The bubble a tap at its centre reaches (a neighbour's collider may overlap it).</summary>
+	static Bubble Under(Bubble b)
+	{
+		var hit = Physics2D.Raycast(b.transform.position, Vector2.zero);
+		return hit.collider != null ? hit.collider.GetComponentInParent<Bubble>() : null;
+	}
+
+	public static List<Bubble> Group(Bubble b)
+	{
+		var g = Shell.Groups(Bubbles());
+		return g.Where(p => p.Value == g[b]).Select(p => p.Key).ToList();
+	}
+
+	/// <summary>A settled live bubble whose group size passes the test, or null; waits for the board to settle first.</summary>
+	public static Bubble WithGroup(Func<int, bool> size)
+	{
+		for (int i = 0; i < 20 && Bubbles().Any(b => b.falling); i++) Host.RunSeconds(0.25f);
+		return Settled().Where(b => !b.dead && !b.frozen && Under(b) == b).FirstOrDefault(b => size(Group(b).Count));
+	}
+
+	/// <summary>Taps the screen where the object is, through the host's tap command.</summary>
+	public static void Tap(Scene scene, Component c)
+	{
+		var p = Camera.main.WorldToScreenPoint(c.transform.position);
+		Play.Run(scene, "tap " + p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture) + "\n");
+	}
+
+	/// <summary>Opens the level through the menus (home Play, Challenge, the level's button, launcher Play).</summary>
+	public static void StartLevel(Scene scene, int button)
+	{
+		Globals.I.lastUnlocked.val = Math.Max(Globals.I.lastUnlocked.val, button - 1);
+		Play.Run(scene, "press Play\nwait 1\npress Challenge\nwait 1\npress level " + button + "\nwait 1\npress Play\nwait 3\n");
+	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's 2D physics (not Unity itself), kept plain: no rotation, no friction model.
 // Awake non-kinematic bodies fall; solid colliders of moving bodies are pushed out of other solid
-// colliders and lose most of their speed; trigger overlaps send OnTriggerEnter2D / OnTriggerExit2D.
+// colliders (two moving bodies share the push, the lighter one moving more) and lose most of their speed; trigger overlaps send OnTriggerEnter2D / OnTriggerExit2D.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +11,7 @@ namespace UnityEngine
 	{
 		public Vector2 velocity;
 		public float gravityScale = 1f;
+		public float mass = 1f;
 		public bool isKinematic;
 		internal bool sleeping;
 		public void WakeUp() { sleeping = false; }
@@ -39,6 +40,10 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		public static Vector2 gravity = new Vector2(0, -9.81f);
+		// overlaps between moving bodies are undone by at most this much per pass (four passes a step), so
+		// bodies that start inside each other part over a few steps instead of being shoved apart at once;
+		// static colliders push out in full
+		const float MaxCorrection = 0.02f;
 		internal static readonly Dictionary<(int, int), (Collider2D a, Collider2D b)> contacts = new Dictionary<(int, int), (Collider2D, Collider2D)>();
 
 		struct Shape
@@ -113,13 +118,27 @@ namespace UnityEngine
 			return new RaycastHit2D { collider = hit, point = origin };
 		}
 
-		static void Push(Rigidbody2D rb, Vector2 n, float d)
+		/// <summary>Moves the body out along n; against a static collider it loses its speed into it and most of the rest.</summary>
+		static void Push(Rigidbody2D rb, Vector2 n, float d, bool onStatic)
 		{
 			rb.transform.position = rb.transform.position + (Vector3)(n * d);
 			float vn = Vector2.Dot(rb.velocity, n);
-			if (vn < 0) rb.velocity -= n * vn;
-			rb.velocity = rb.velocity * 0.5f;
+			if (onStatic)
+			{
+				if (vn < 0) rb.velocity -= n * vn;
+				rb.velocity = rb.velocity * 0.5f;
+			}
 			rb.sleeping = false;
+		}
+
+		/// <summary>Two moving bodies that close in on each other end with the same speed along n (an inelastic hit).</summary>
+		static void Hit(Rigidbody2D a, Rigidbody2D b, Vector2 n)
+		{
+			float closing = Vector2.Dot(b.velocity - a.velocity, n);
+			if (closing >= 0) return;
+			float m = a.mass + b.mass;
+			a.velocity += n * (closing * b.mass / m);
+			b.velocity -= n * (closing * a.mass / m);
 		}
 
 		internal static void Simulate(float dt)
@@ -144,9 +163,16 @@ namespace UnityEngine
 						bool mb = rbb != null && rbb.moving;
 						if (!ma && !mb || ra != null && ra == rbb) continue;
 						if (!Overlap(ShapeOf(ca), ShapeOf(cb), out var n, out var d)) continue;
-						if (ma && mb) { Push(ra, -n, d / 2); Push(rbb, n, d / 2); }
-						else if (ma) Push(ra, -n, d);
-						else Push(rbb, n, d);
+						if (ma && mb)
+						{
+							d = Math.Min(d, MaxCorrection);
+							float share = rbb.mass / (ra.mass + rbb.mass);
+							Push(ra, -n, d * share, false);
+							Push(rbb, n, d * (1 - share), false);
+							Hit(ra, rbb, n);
+						}
+						else if (ma) Push(ra, -n, d, true);
+						else Push(rbb, n, d, true);
 					}
 				}
 
