@@ -390,9 +390,12 @@ public class Scene
 		var afro = Bonus<BBAfro>("Afro", Enums.eBonus.Afro);
 		afro.bubbleSprite = Sprites("afro bubble", 5);
 		afro.afroSprite = Sprites("afro", 5);
+		// the area it recolours: a second collider on it, as large as the grown hair
+		var area = Add<CircleCollider2D>(afro.gameObject);
+		area.isTrigger = true;
+		area.radius = 1.26f;
 		var hair = New("afro", afro.transform);
 		hair.transform.localScale = new Vector3(0.56f, 0.56f, 0.56f);
-		Add<CircleCollider2D>(hair).isTrigger = true;
 		Set(afro, "sp_Bubble", afro.GetComponent<SpriteRenderer>());
 		Set(afro, "sp_afro", Add<SpriteRenderer>(hair));
 		Set(afro, "curveGrow", Linear());

@@ -9,7 +9,7 @@ public class ColorBomb : AbstractBonusMalus {
 	public Sprite[] sprites;
 	public SpriteRenderer sp;
 	public float fuse = 10f;
-	public float blast = 2f;
+	public float blast = 1.5f;
 
 	private float born;
 	private Enums.eBBColor _color;

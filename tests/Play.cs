@@ -53,10 +53,10 @@ public static class Board
 	}
 
 	/// <summary>A settled live bubble whose group size passes the test, or null; waits for the board to settle first.</summary>
-	public static Bubble WithGroup(Func<int, bool> size)
+	public static Bubble WithGroup(Func<int, bool> size, Func<Bubble, bool> also = null)
 	{
 		for (int i = 0; i < 20 && Bubbles().Any(b => b.falling); i++) Host.RunSeconds(0.25f);
-		return Settled().Where(b => !b.dead && !b.frozen && Under(b) == b).FirstOrDefault(b => size(Group(b).Count));
+		return Settled().Where(b => !b.dead && !b.frozen && Under(b) == b && (also == null || also(b))).FirstOrDefault(b => size(Group(b).Count));
 	}
 
 	/// <summary>Taps the screen where the object is, through the host's tap command.</summary>
