@@ -276,7 +276,7 @@ public class Scene
 			wall.size = new Vector2(20, 2800);
 		}
 		var floor = Add<BoxCollider2D>(New("box floor", holder));
-		floor.transform.localPosition = new Vector3(0, -1700);
+		floor.transform.localPosition = new Vector3(0, -1800);
 		floor.size = new Vector2(560, 20);
 		line = Img("Line", holder, false).gameObject;
 		Add<ScrollZone>(New("Scroll", holder));
@@ -311,10 +311,11 @@ public class Scene
 			p.canGain = new Enums.eBonus[0];
 			gauges[i] = p;
 			var exit = New("Exit " + (i + 1), holder);
-			exit.transform.localPosition = new Vector3(-170 + 170 * i, -1640);
+			// bubbles that come to rest on the floor stay inside the exit
+			exit.transform.localPosition = new Vector3(-170 + 170 * i, -1725);
 			var et = Add<BoxCollider2D>(exit);
 			et.isTrigger = true;
-			et.size = new Vector2(170, 40);
+			et.size = new Vector2(170, 130);
 			var e = Add<Exit>(exit);
 			e.score = i == 1 ? 20 : 10;
 			e.countCollision = Add<TextMesh>(New("count", exit.transform));
@@ -702,15 +703,15 @@ public class Scene
 		// after a game
 		ui.WinUI = Panel("Win", c);
 		var w = ui.WinUI.transform;
-		ui.WinGO = New("prizes", w);
+		ui.WinGO = New("stars", w, false);
 		var prizes = new PachinkoStruct[3];
 		for (int i = 0; i < 3; i++)
 		{
-			var slot = New("prize " + (i + 1), ui.WinGO.transform, false);
+			var slot = New("prize " + (i + 1), w, false);
 			prizes[i] = new PachinkoStruct { icn = Img("icon", slot.transform), txt = Label("count", slot.transform), pck = gauges[i] };
 		}
 		ui.pachinko1 = prizes[0]; ui.pachinko2 = prizes[1]; ui.pachinko3 = prizes[2];
-		ui.no_pachinko = Label("no prize", w, "res_no_prize").gameObject;
+		ui.no_pachinko = Label("no prize", w, "No prize this time").gameObject;
 		Btn("Next", w, ui.NextLevel);
 		AfterGameButtons(w);
 

@@ -91,13 +91,13 @@ public class BonusMalusTests
 	public void ColorBomb_InAChainOfItsColourIsDefused()
 	{
 		var scene = StartLevel(11);
-		var b = Board.WithGroup(n => n >= 3);
 		BonusFactory.Create(Enums.eBonus.ColorBomb);
 		var bomb = Object.FindObjectOfType<ColorBomb>();
-		bomb.transform.position = b.transform.position + new Vector3(0, 0.6f);
-		bomb.color = b.bbColor;
-		Play.Run(scene, "wait 0.3\n");
-		Assert.Contains(bomb, b.SpreadBomb().Concat(Board.Group(b).SelectMany(x => x.SpreadBomb())));
+		Play.Run(scene, "wait 2\n");
+		// a bubble touching the bomb and two of its neighbours take the bomb's colour
+		var b = Board.WithGroup(n => true, x => x.colliding.Contains(bomb.GetComponent<Collider2D>()));
+		b.bbColor = bomb.color;
+		foreach (var n in b.colliding.Select(c => c.GetComponent<Bubble>()).Where(x => x != null).Take(2)) n.bbColor = bomb.color;
 		Board.Tap(scene, b);
 		Assert.False(bomb);
 		Assert.DoesNotContain(Board.Bubbles(), x => x.frozen);

@@ -40,7 +40,7 @@ public static class Board
 	public static Bubble[] Settled() { return Bubbles().Where(b => !b.falling && b.transform.position.y < 6f).ToArray(); }
 
 	/// <summary>The bubble a tap at its centre reaches (a neighbour's collider may overlap it).</summary>
-	static Bubble Under(Bubble b)
+	public static Bubble Under(Bubble b)
 	{
 		var hit = Physics2D.Raycast(b.transform.position, Vector2.zero);
 		return hit.collider != null ? hit.collider.GetComponentInParent<Bubble>() : null;
@@ -71,5 +71,22 @@ public static class Board
 	{
 		Globals.I.lastUnlocked.val = Math.Max(Globals.I.lastUnlocked.val, button - 1);
 		Play.Run(scene, "press Play\nwait 1\npress Challenge\nwait 1\npress level " + button + "\nwait 1\npress Play\nwait 3\n");
+	}
+
+	/// <summary>Plays the first level: the tutorial's steps, then groups until the goal is met.</summary>
+	public static void MeetFirstGoal(Scene scene)
+	{
+		Play.Run(scene, "press Play\nwait 4\n");
+		Tap(scene, Bubbles().First(b => b.outlined));
+		Play.Run(scene, "wait 1.5\n");
+		Tap(scene, Bubbles().First(b => b.outlined));
+		Tap(scene, UnityEngine.Object.FindObjectOfType<Medicine>());
+		Play.Run(scene, "wait 1.5\npress OK\n");
+		for (int i = 0; i < 40 && !scene.ui.PachinkoUI.activeSelf; i++)
+		{
+			var b = WithGroup(n => n >= 3);
+			if (b != null) Tap(scene, b);
+			Play.Run(scene, "wait 0.3\n");
+		}
 	}
 }

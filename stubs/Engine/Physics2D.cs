@@ -43,7 +43,7 @@ namespace UnityEngine
 		// overlaps between moving bodies are undone by at most this much per pass (four passes a step), so
 		// bodies that start inside each other part over a few steps instead of being shoved apart at once;
 		// static colliders push out in full
-		const float MaxCorrection = 0.02f;
+		const float MaxCorrection = 0.2f;
 		internal static readonly Dictionary<(int, int), (Collider2D a, Collider2D b)> contacts = new Dictionary<(int, int), (Collider2D, Collider2D)>();
 
 		struct Shape
@@ -118,7 +118,7 @@ namespace UnityEngine
 			return new RaycastHit2D { collider = hit, point = origin };
 		}
 
-		/// <summary>Moves the body out along n; against a static collider it loses its speed into it and most of the rest.</summary>
+		/// <summary>Moves the body out along n; against a static collider it loses its speed into it, and most of the rest when it rests on it.</summary>
 		static void Push(Rigidbody2D rb, Vector2 n, float d, bool onStatic)
 		{
 			rb.transform.position = rb.transform.position + (Vector3)(n * d);
@@ -126,7 +126,7 @@ namespace UnityEngine
 			if (onStatic)
 			{
 				if (vn < 0) rb.velocity -= n * vn;
-				rb.velocity = rb.velocity * 0.5f;
+				if (n.y > 0.3f) rb.velocity = rb.velocity * 0.5f;
 			}
 			rb.sleeping = false;
 		}
@@ -152,27 +152,41 @@ namespace UnityEngine
 
 			var cols = Active();
 			var solids = cols.Where(c => !c.isTrigger).Select(c => (c, rb: c.attachedRigidbody)).ToArray();
+			// the shapes are worked out once; a push moves the shapes of the pushed body with it
+			var sh = solids.Select(s => ShapeOf(s.c)).ToArray();
+			var parts = new Dictionary<Rigidbody2D, List<int>>();
+			for (int i = 0; i < solids.Length; i++)
+				if (solids[i].rb != null)
+				{
+					if (!parts.TryGetValue(solids[i].rb, out var l)) parts[solids[i].rb] = l = new List<int>();
+					l.Add(i);
+				}
+			void Move(Rigidbody2D rb, Vector2 n, float d, bool onStatic)
+			{
+				Push(rb, n, d, onStatic);
+				foreach (int k in parts[rb]) sh[k].c += n * d;
+			}
 			for (int iter = 0; iter < 4; iter++)
 				for (int i = 0; i < solids.Length; i++)
 				{
-					var (ca, ra) = solids[i];
+					var ra = solids[i].rb;
 					bool ma = ra != null && ra.moving;
 					for (int j = i + 1; j < solids.Length; j++)
 					{
-						var (cb, rbb) = solids[j];
+						var rbb = solids[j].rb;
 						bool mb = rbb != null && rbb.moving;
 						if (!ma && !mb || ra != null && ra == rbb) continue;
-						if (!Overlap(ShapeOf(ca), ShapeOf(cb), out var n, out var d)) continue;
+						if (!Overlap(sh[i], sh[j], out var n, out var d)) continue;
 						if (ma && mb)
 						{
 							d = Math.Min(d, MaxCorrection);
 							float share = rbb.mass / (ra.mass + rbb.mass);
-							Push(ra, -n, d * share, false);
-							Push(rbb, n, d * (1 - share), false);
+							Move(ra, -n, d * share, false);
+							Move(rbb, n, d * (1 - share), false);
 							Hit(ra, rbb, n);
 						}
-						else if (ma) Push(ra, -n, d, true);
-						else Push(rbb, n, d, true);
+						else if (ma) Move(ra, -n, d, true);
+						else Move(rbb, n, d, true);
 					}
 				}
 
