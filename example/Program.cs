@@ -76,7 +76,10 @@ public static class Shell
 		sb.AppendLine("lights: " + (tex != null ? tex.name : "-") + "; spotlights: " + string.Join(", ", scene.ui.spots.Select(s =>
 			s.GetComponent<Image>().enabled ? s.GetComponent<Image>().color + " at " + s.transform.localEulerAngles.z.ToString("0") + "°" : "off")));
 		foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())
-			if (t.enabled && t.name != "label" && t.text.Length > 0) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
+			if (t.enabled && t.name != "label" && t.name != "number" && t.text.Length > 0) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
+		var levels = UnityEngine.Object.FindObjectsOfType<LevelButton>();
+		if (levels.Length > 0)
+			sb.AppendLine("  levels: " + string.Join(", ", levels.Select((l, i) => (i + 1) + " " + (l.state == Enums.ButtonState.AVAILABLE ? "open" : l.state.ToString().ToLowerInvariant()))));
 		foreach (var s in UnityEngine.Object.FindObjectsOfType<Slider>())
 			sb.AppendLine("  " + s.name + " slider: " + s.value.ToString("0.00", CultureInfo.InvariantCulture));
 		if (scene.ui.GameUI.activeSelf || scene.ui.PachinkoUI.activeSelf)

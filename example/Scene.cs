@@ -632,6 +632,7 @@ public class Scene
 			var lb = Add<LevelButton>(b);
 			Add<Animator>(b);
 			var ab = Add<AdvancedButton>(b);
+			ab.onClick.AddListener(ui.TrackLaunch);
 			ab.onClick.AddListener(lb.Launch);
 			ab.onClick.AddListener(() => Later(0.5f, ui.Activate));
 			Set(lb, "_Background_normal", Img("normal", b.transform));

@@ -19,6 +19,14 @@ public static class Play
 		return Scene.Load(prefs ?? NewPrefs());
 	}
 
+	/// <summary>Loads the scene with a preferences file that already holds these "key=type:value" lines.</summary>
+	public static Scene LoadWith(params string[] prefs)
+	{
+		var file = NewPrefs();
+		File.WriteAllLines(file, prefs);
+		return Load(file);
+	}
+
 	public static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "bubbles-" + Guid.NewGuid().ToString("N") + ".prefs"); }
 
 	/// <summary>Runs host commands, one a line, and returns what the host printed.</summary>
@@ -88,5 +96,19 @@ public static class Board
 			if (b != null) Tap(scene, b);
 			Play.Run(scene, "wait 0.3\n");
 		}
+	}
+}
+
+public static class Said
+{
+	/// <summary>What the program printed (the stand-ins' lines) while the action ran.</summary>
+	public static string During(Action action)
+	{
+		var old = Console.Out;
+		var output = new StringWriter();
+		Console.SetOut(output);
+		try { action(); }
+		finally { Console.SetOut(old); }
+		return output.ToString();
 	}
 }

@@ -53,6 +53,11 @@ public class StartTests
 		Globals.I.finished_level[20] = true;
 		Globals.I.bestScore.val = 480;
 		Globals.I.tickets.Spend(2);
+		var spentAt = Globals.I.LastTicket.val;
+		Globals.I.ZapCount.val = 7;
+		Globals.I.poppedBubble.val = 250;
+		Globals.I.first_arcade.val = false;
+		Globals.I.ask4Rate_never.val = true;
 		Play.Run(scene, "quit\n");
 
 		scene = Play.Load(prefs);
@@ -60,6 +65,12 @@ public class StartTests
 		Assert.Contains("progression: 2-4 (5%)", shown);
 		Assert.Contains("ticket count: x8", shown);
 		Assert.Equal(480, Globals.I.bestScore.val);
+		Assert.True(Globals.I.finished_level[20]);
+		Assert.Equal(spentAt, Globals.I.LastTicket.val);
+		Assert.Equal(7, Globals.I.ZapCount.val);
+		Assert.Equal(250, Globals.I.poppedBubble.val);
+		Assert.False(Globals.I.first_arcade.val);
+		Assert.True(Globals.I.ask4Rate_never.val);
 		Assert.Equal(3, Globals.I.level);
 		Assert.Equal(1, Globals.I.current_pack);
 	}
