@@ -61,6 +61,12 @@ public static class Shell
 		PlayerPrefs.Save();
 	}
 
+	static char Led(Color c)
+	{
+		if (c.r > 0.5f && c.g > 0.5f && c.b < 0.5f) return 'Y';
+		return c.r > 0.5f ? 'R' : c.g > 0.5f ? 'G' : c.b > 0.5f ? 'B' : '.';
+	}
+
 	static string Pos(Transform t)
 	{
 		var p = Camera.main.WorldToScreenPoint(t.position);
@@ -75,6 +81,13 @@ public static class Shell
 		var tex = scene.ui.curtains.GetTexture("_SndTex");
 		sb.AppendLine("lights: " + (tex != null ? tex.name : "-") + "; spotlights: " + string.Join(", ", scene.ui.spots.Select(s =>
 			s.GetComponent<Image>().enabled ? s.GetComponent<Image>().color + " at " + s.transform.localEulerAngles.z.ToString("0") + "°" : "off")));
+		sb.AppendLine("curtains: " + Mathf.RoundToInt(scene.ui.LeftCurtain.GetComponent<RectTransform>().anchoredPosition.x) + " / " + Mathf.RoundToInt(scene.ui.RightCurtain.GetComponent<RectTransform>().anchoredPosition.x)
+			+ (scene.patterns.rt_mask1.gameObject.activeSelf ? "; masks " + Mathf.RoundToInt(-scene.patterns.rt_mask1.offsetMax.y) + " down, alpha " + scene.patterns.rt_mask1.GetComponent<Image>().color.a.ToString("0.00", CultureInfo.InvariantCulture) : ""));
+		if (scene.ledPanel.gameObject.activeInHierarchy)
+		{
+			var leds = scene.ledPanel.GetComponentsInChildren<Image>().Skip(1).Select(i => Led(i.color)).ToArray();
+			sb.AppendLine("led panel: " + string.Join(" ", Enumerable.Range(0, scene.ledPanel.height).Select(r => new string(leds, r * scene.ledPanel.width, scene.ledPanel.width))));
+		}
 		foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())
 			if (t.enabled && t.name != "label" && t.name != "number" && t.text.Length > 0) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
 		var levels = UnityEngine.Object.FindObjectsOfType<LevelButton>();

@@ -475,8 +475,10 @@ public class Scene
 		var factory = Add<BonusFactory>(New("BonusFactory", null));
 		factory.prefabs = BonusPrefabs();
 
+		OnShow(ui.GameUI, 0f, ui.OpenCurtains);
 		OnShow(ui.GameUI, 1f, game.ShowTuto);
-		OnShow(ui.PachinkoUI, 0f, () => { ui.PachinkoLabelVictory.SetActive(true); ui.PachinkoRainbowLabel.SetActive(true); });
+		OnShow(ui.HomeUI, 0f, ui.CloseCurtains);
+		OnShow(ui.PachinkoUI, 0f, () => { ui.PachinkoLabelVictory.SetActive(true); ui.PachinkoRainbowLabel.SetActive(true); ui.OpenTotalCurtains(); });
 		OnShow(ui.PachinkoUI, 1.5f, () => { ui.PachinkoDisableVictory(); game.OpenPachiko(); });
 		OnShow(ui.PachinkoUI, 3f, ui.PachinkoDisableBonusTime);
 	}

@@ -25,6 +25,7 @@ public class EndingTests
 
 		Play.Run(scene, "wait 8\n");
 		Assert.True(scene.ui.WinUI.activeSelf);
+		Assert.Contains("lights: Rainbow", Shell.Show(scene));
 		var won = new[] { scene.ui.pachinko1, scene.ui.pachinko2, scene.ui.pachinko3 }.Where(p => p.Active()).ToList();
 		Assert.Equal(won.Count == 0, scene.ui.no_pachinko.activeSelf);
 		Assert.All(won, p => Assert.Equal("x1", p.txt.text));
