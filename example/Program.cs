@@ -94,7 +94,12 @@ public static class Shell
 		if (levels.Length > 0)
 			sb.AppendLine("  levels: " + string.Join(", ", levels.Select((l, i) => (i + 1) + " " + (l.state == Enums.ButtonState.AVAILABLE ? "open" : l.state.ToString().ToLowerInvariant()))));
 		foreach (var s in UnityEngine.Object.FindObjectsOfType<Slider>())
-			sb.AppendLine("  " + s.name + " slider: " + s.value.ToString("0.00", CultureInfo.InvariantCulture));
+			if (s.GetComponentInParent<Canvas>() != null)
+				sb.AppendLine("  " + s.name + " slider: " + s.value.ToString("0.00", CultureInfo.InvariantCulture));
+		if (scene.ui.WinUI.activeSelf)
+			sb.AppendLine("  prizes: " + string.Join(", ", new[] { scene.ui.pachinko1, scene.ui.pachinko2, scene.ui.pachinko3 }.Where(p => p.Active()).Select(p => p.pck.bonus + " " + p.txt.text)));
+		if (scene.ui.PachinkoUI.activeSelf)
+			sb.AppendLine("  gauges: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Pachinko>().Select(p => p.bonus + " " + p.Touched.value.ToString("0.00", CultureInfo.InvariantCulture))));
 		if (scene.ui.GameUI.activeSelf || scene.ui.PachinkoUI.activeSelf)
 			sb.AppendLine("  timer: " + GameScript.Mode.timer.ToString("0.0", CultureInfo.InvariantCulture) + " s");
 		Board(sb);

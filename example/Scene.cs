@@ -472,9 +472,16 @@ public class Scene
 				replace = i >= 4 && i < 13 ? "20" : "", replace2 = "" });
 		tuto.steps = steps.ToArray();
 
+		var ads = UnityEngine.Object.FindObjectOfType<UnityAdsManager>();
 		var factory = Add<BonusFactory>(New("BonusFactory", null));
 		factory.prefabs = BonusPrefabs();
 
+		// banners: at home, and a square one on the pause, lost and win screens
+		OnShow(ui.HomeUI, 0f, () => ui.ShowPub(0));
+		OnShow(ui.GameUI, 0f, () => ui.HidePub(0));
+		OnShow(ui.PauseUI, 0f, ads.DisplaySquare);
+		OnShow(ui.LostUI, 0f, ads.DisplaySquare);
+		OnShow(ui.WinUI, 0f, ui.ShouldReactivateSquare);
 		OnShow(ui.GameUI, 0f, ui.OpenCurtains);
 		OnShow(ui.GameUI, 1f, game.ShowTuto);
 		OnShow(ui.HomeUI, 0f, ui.CloseCurtains);
