@@ -41,7 +41,6 @@ namespace UnityEngine
 	/// <summary>Orthographic camera: the view is 2 × orthographicSize high, centred on its position.</summary>
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 6.4f;
 		public float nearClipPlane = 0.3f;
 		public static Camera main { get { return World.Find<Camera>().FirstOrDefault(c => c.enabled); } }
@@ -62,12 +61,11 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static bool isPlaying { get { return true; } }
-		/// <summary>The URLs opened and whether Quit was asked, for the host.</summary>
-		public static readonly List<string> openedURLs = new List<string>();
+		/// <summary>Whether Quit was asked, for the host; an opened URL is printed.</summary>
 		public static bool quitRequested { get; private set; }
-		public static void OpenURL(string url) { openedURLs.Add(url); Console.WriteLine("[application] open URL " + url); }
+		public static void OpenURL(string url) { Console.WriteLine("[application] open URL " + url); }
 		public static void Quit() { quitRequested = true; Console.WriteLine("[application] quit"); }
-		internal static void Reset() { openedURLs.Clear(); quitRequested = false; }
+		internal static void Reset() { quitRequested = false; }
 	}
 
 	public static class Debug
@@ -101,8 +99,6 @@ namespace UnityEngine
 		{
 			return values.TryGetValue(key, out var v) && v.StartsWith(type + ":") ? v.Substring(type.Length + 1) : null;
 		}
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static int GetInt(string key, int def = 0) { var v = Get(key, "int"); return v == null ? def : int.Parse(v, inv); }
 		public static void SetInt(string key, int v) { values[key] = "int:" + v.ToString(inv); }
 		public static float GetFloat(string key, float def = 0) { var v = Get(key, "float"); return v == null ? def : float.Parse(v, inv); }

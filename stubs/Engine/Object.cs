@@ -23,7 +23,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		string _name = "";
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public int GetInstanceID() { return id; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 		public static bool operator ==(Object a, Object b) { return IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b); }
@@ -38,7 +37,6 @@ namespace UnityEngine
 		{
 			if (original is GameObject go) return World.Clone(go);
 			if (original is Component c) { var copy = World.Clone(c.gameObject); return copy.comps[c.gameObject.comps.IndexOf(c)]; }
-			if (original is ScriptableObject s) { var o = (ScriptableObject)Activator.CreateInstance(s.GetType(), true); World.CopyFields(s, o, null); return o; }
 			throw new ArgumentException("cannot instantiate " + original);
 		}
 		public static void Destroy(Object o, float t = 0f) { if (o) World.DestroyLater(o, t); }
@@ -54,7 +52,6 @@ namespace UnityEngine
 		internal bool activeSelfValue = true;
 		internal bool inScene = true;
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -134,7 +131,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } internal set { go = value; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type t) { return go.GetComponent(t); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
@@ -161,11 +157,7 @@ namespace UnityEngine
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { World.StopCoroutine(this, routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { World.StopCoroutines(this); }
 		public void Invoke(string method, float delay) { World.Invoke(this, method, delay); }
-		public void CancelInvoke() { World.invokes.RemoveAll(i => i.target == this); }
-		public static void print(object o) { Debug.Log(o); }
 	}
 
 	public class ScriptableObject : Object

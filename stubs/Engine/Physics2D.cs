@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity;
-		public float gravityScale = 1f;
 		public float mass = 1f;
 		public bool isKinematic;
 		internal bool sleeping;
@@ -146,7 +145,7 @@ namespace UnityEngine
 			foreach (var rb in World.Find<Rigidbody2D>().ToArray())
 				if (rb.moving && !rb.sleeping)
 				{
-					rb.velocity += gravity * rb.gravityScale * dt;
+					rb.velocity += gravity * dt;
 					rb.transform.position = rb.transform.position + (Vector3)(rb.velocity * dt);
 				}
 

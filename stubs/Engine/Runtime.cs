@@ -348,7 +348,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject s, Transform parent, Dictionary<object, object> map)
 		{
-			var g = new GameObject(s.name, true) { layer = s.layer, tag = s.tag };
+			var g = new GameObject(s.name, true) { layer = s.layer };
 			g.activeSelfValue = s.activeSelfValue;
 			map[s] = g;
 			foreach (var c in s.comps)

@@ -54,7 +54,6 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 axis, float angle) { m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis); }
 		public Vector3 InverseTransformVector(Vector3 v) { return Divide(v, lossyScale); }
-		public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
 
 		static Vector3 Divide(Vector3 a, Vector3 b)
 		{

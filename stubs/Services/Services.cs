@@ -15,7 +15,6 @@ public class PluginScript
 	{
 		public int maximum = 1;
 		public int steps;
-		public bool unlocked;
 	}
 
 	/// <summary>The achievements the service defines, by id.</summary>
@@ -32,12 +31,11 @@ public class PluginScript
 		if (!achievements.TryGetValue(id, out a)) achievements[id] = a = new Achievement();
 		return a;
 	}
-	public void submitAchievement(string id) { GetAchievment(id).unlocked = true; Say("achievement unlocked " + id); }
+	public void submitAchievement(string id) { Say("achievement unlocked " + id); }
 	public void submitAchievementIncrement(string id, int steps)
 	{
 		var a = GetAchievment(id);
 		a.steps = Math.Min(a.maximum, a.steps + steps);
-		a.unlocked = a.steps >= a.maximum;
 		Say("achievement " + id + " +" + steps + " (" + a.steps + "/" + a.maximum + ")");
 	}
 	public bool isSignedIn() { return signedIn; }
