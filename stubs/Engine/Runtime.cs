@@ -86,6 +86,7 @@ namespace UnityEngine
 			foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			objects.Clear(); errors.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); pendingStart.Clear();
 			Physics2D.contacts.Clear();
+			Input.pending = null;
 			Time.time = Time.timeSinceLevelLoad = 0; frame = fixedCount = 0; appPaused = false;
 			Application.Reset();
 		}
