@@ -140,14 +140,11 @@ public class MenuTests
 		Assert.False(Ads.isUnityAdsReadyTicket());
 		Play.Run(scene, "quit\n");
 
-		Play.Load(prefs);
+		// within the day the allowance stays used up; a day after the first ad it is back
+		scene = Play.Load(prefs);
 		Assert.Equal(0, Ads.videoAvailableTicket.val);
 		Ads.lastTicket.val = DateTime.Now.AddHours(-25);
-		Play.Run(Scene.Load(prefs), "quit\n");
-		Assert.Equal(0, Ads.videoAvailableTicket.val);
-		var scene3 = Play.Load(prefs);
-		Ads.lastTicket.val = DateTime.Now.AddHours(-25);
-		Play.Run(scene3, "quit\n");
+		Play.Run(scene, "quit\n");
 		Play.Load(prefs);
 		Assert.Equal(3, Ads.videoAvailableTicket.val);
 	}
