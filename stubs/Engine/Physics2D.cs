@@ -1,6 +1,8 @@
 // Stand-in for Unity's 2D physics (not Unity itself), kept plain: no rotation, no friction model.
 // Awake non-kinematic bodies fall; solid colliders of moving bodies are pushed out of other solid
-// colliders (two moving bodies share the push, the lighter one moving more) and lose most of their speed; trigger overlaps send OnTriggerEnter2D / OnTriggerExit2D.
+// colliders (two moving bodies share the push, the lighter one moving more, and meet at one speed;
+// against a static collider a body loses its speed into it, and most of the rest when it rests on
+// it, so piles settle); trigger overlaps send OnTriggerEnter2D / OnTriggerExit2D.
 using System;
 using System.Collections.Generic;
 using System.Linq;
