@@ -8,6 +8,7 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public static class Shell
 {
@@ -88,18 +89,22 @@ public static class Shell
 			var leds = scene.ledPanel.GetComponentsInChildren<Image>().Skip(1).Select(i => Led(i.color)).ToArray();
 			sb.AppendLine("led panel: " + string.Join(" ", Enumerable.Range(0, scene.ledPanel.height).Select(r => new string(leds, r * scene.ledPanel.width, scene.ledPanel.width))));
 		}
-		foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())
+		foreach (var t in Object.FindObjectsOfType<Text>())
 			if (t.enabled && t.name != "label" && t.name != "number" && t.text.Length > 0) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
-		var levels = UnityEngine.Object.FindObjectsOfType<LevelButton>();
+		var levels = Object.FindObjectsOfType<LevelButton>();
 		if (levels.Length > 0)
 			sb.AppendLine("  levels: " + string.Join(", ", levels.Select((l, i) => (i + 1) + " " + (l.state == Enums.ButtonState.AVAILABLE ? "open" : l.state.ToString().ToLowerInvariant()))));
-		foreach (var s in UnityEngine.Object.FindObjectsOfType<Slider>())
+		foreach (var l in Object.FindObjectsOfType<LauncherScript>())
+			sb.AppendLine("  malus icons: " + string.Join(", ", l.MalusList.Where(m => m.activeSelf).Select(m => m.name.Substring(6)).DefaultIfEmpty("-")) + (l.noMalus.activeSelf ? "; no-malus marker" : ""));
+		foreach (var i in new[] { Object.FindObjectOfType<HomeScript>().icn_gamecenter, scene.ui.soundToggle })
+			if (i.gameObject.activeInHierarchy) sb.AppendLine("  " + i.name + ": " + i.sprite.name);
+		foreach (var s in Object.FindObjectsOfType<Slider>())
 			if (s.GetComponentInParent<Canvas>() != null)
 				sb.AppendLine("  " + s.name + " slider: " + s.value.ToString("0.00", CultureInfo.InvariantCulture));
 		if (scene.ui.WinUI.activeSelf)
 			sb.AppendLine("  prizes: " + string.Join(", ", new[] { scene.ui.pachinko1, scene.ui.pachinko2, scene.ui.pachinko3 }.Where(p => p.Active()).Select(p => p.pck.bonus + " " + p.txt.text)));
 		if (scene.ui.PachinkoUI.activeSelf)
-			sb.AppendLine("  gauges: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Pachinko>().Select(p => p.bonus + " " + p.Touched.value.ToString("0.00", CultureInfo.InvariantCulture))));
+			sb.AppendLine("  gauges: " + string.Join(", ", Object.FindObjectsOfType<Pachinko>().Select(p => p.bonus + " " + p.Touched.value.ToString("0.00", CultureInfo.InvariantCulture))));
 		if (scene.ui.GameUI.activeSelf || scene.ui.PachinkoUI.activeSelf)
 			sb.AppendLine("  timer: " + GameScript.Mode.timer.ToString("0.0", CultureInfo.InvariantCulture) + " s");
 		Board(sb);
@@ -122,7 +127,7 @@ public static class Shell
 				foreach (var c in todo.Pop().colliding)
 				{
 					var o = c != null ? c.GetComponent<Bubble>() : null;
-					if (o == null || group.ContainsKey(o) || o.bbColor != b.bbColor || b.dead || o.dead || o.frozen || b.frozen || !o.gameObject.activeInHierarchy) continue;
+					if (o == null || group.ContainsKey(o) || o.bbColor != b.bbColor || b.dead || o.dead || o.frozen || b.frozen || o.painted || b.painted || !o.gameObject.activeInHierarchy) continue;
 					group[o] = groups;
 					todo.Push(o);
 				}
@@ -132,7 +137,7 @@ public static class Shell
 
 	static void Board(StringBuilder sb)
 	{
-		var bubbles = UnityEngine.Object.FindObjectsOfType<Bubble>();
+		var bubbles = Object.FindObjectsOfType<Bubble>();
 		if (bubbles.Length == 0) return;
 		var group = Groups(bubbles);
 		var size = group.GroupBy(p => p.Value).ToDictionary(g => g.Key, g => g.Count());
@@ -149,14 +154,14 @@ public static class Shell
 			if (b.painted) state.Add("painted");
 			sb.AppendLine("  bubble " + b.bbColor + " " + Pos(b.transform) + " group " + group[b] + " of " + size[group[b]] + (state.Count > 0 ? " " + string.Join(" ", state) : ""));
 		}
-		foreach (var bm in UnityEngine.Object.FindObjectsOfType<AbstractBonusMalus>())
+		foreach (var bm in Object.FindObjectsOfType<AbstractBonusMalus>())
 		{
 			string extra = bm is ColorBomb cb ? " " + cb.color : bm is Malus.Speakers sp && sp.bliking ? " bliking"
 				: bm is Medicine med && med.outline.activeSelf ? " outlined" : "";
 			sb.AppendLine("  " + (bm.type == Enums.eBonus.Speakers || bm.type == Enums.eBonus.ColorBomb ? "malus " : "bonus ") + bm.type + " " + Pos(bm.transform) + extra);
 		}
-		foreach (var sq in UnityEngine.Object.FindObjectsOfType<Malus.Square>()) sb.AppendLine("  malus Square " + Pos(sq.transform));
-		foreach (var tr in UnityEngine.Object.FindObjectsOfType<Trophy>()) sb.AppendLine("  trophy " + Pos(tr.transform));
+		foreach (var sq in Object.FindObjectsOfType<Malus.Square>()) sb.AppendLine("  malus Square " + Pos(sq.transform));
+		foreach (var tr in Object.FindObjectsOfType<Trophy>()) sb.AppendLine("  trophy " + Pos(tr.transform));
 		var line = GameScript.Mode.Line;
 		if (line.activeInHierarchy) sb.AppendLine("  line at y " + Mathf.RoundToInt(Camera.main.WorldToScreenPoint(line.transform.position).y));
 	}

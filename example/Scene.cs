@@ -10,6 +10,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public class Scene
 {
@@ -199,7 +200,6 @@ public class Scene
 		globals.ask4Rate_never = Flag("ask4Rate_never");
 		globals.lastUnlocked = Int("lastUnlocked");
 		globals.finished_level = Pref<PlayerPreferenceArrayBool>("finished_level");
-		globals.unlocked_pack = Pref<PlayerPreferenceArrayBool>("unlocked_pack");
 		globals.firstSignIn = Flag("firstSignIn", true);
 		globals.volume_sfx = new PlayerPreferenceFloat { key = "volume_sfx", defaultValue = 1f };
 		globals.volume_music = new PlayerPreferenceFloat { key = "volume_music", defaultValue = 1f };
@@ -235,7 +235,6 @@ public class Scene
 
 		var levels = Add<LevelManager>(New("LevelManager", null));
 		levels.pack_count = globals.maxPack;
-		levels.level_count = 20;
 		levels.line_y = new List<int> { -250, -300, -350 };
 
 		var features = Add<FeatureChecker>(New("FeatureChecker", null));
@@ -256,7 +255,7 @@ public class Scene
 	static GameObject Effect(string name)
 	{
 		var go = New(name, null);
-		Add<ParticleSystem>(New("particles", go.transform));
+		Add<ParticleSystem>(go);
 		return Host.MakePrefab(go);
 	}
 
@@ -308,7 +307,6 @@ public class Scene
 			p.Icon = Img("icon", go.transform);
 			p.Touched = Add<Slider>(New("gauge", go.transform));
 			p.Gaugefiller = Img("filler", p.Touched.transform);
-			p.canGain = new Enums.eBonus[0];
 			gauges[i] = p;
 			var exit = New("Exit " + (i + 1), holder);
 			// bubbles that come to rest on the floor stay inside the exit
@@ -351,7 +349,6 @@ public class Scene
 		b.PaintedGO = New("painted", go.transform, false);
 		b.FrozeGO = Add<SpriteRenderer>(New("frozen", go.transform, false));
 		b.bubble_sprites = Sprites("bubble", 5);
-		b.eyes_sprites = Sprites("eyes", 5);
 		b.deadBody = new Sprite("dead bubble");
 		b.speed_inflating = 2f;
 		b.validSize = new[] { 40f, 45f, 50f };
@@ -452,11 +449,11 @@ public class Scene
 			m.Gate = gate;
 			m.Line = line;
 		}
+		arcade.available_bonus.AddRange(new[] { Enums.eBonus.ZapColor, Enums.eBonus.Afro, Enums.eBonus.MostColorStays, Enums.eBonus.Disco });
 
 		var tuto = Add<TutoScript>(go);
 		tuto.PopUp = ui.TutoUI;
 		tuto.popUpRect = (RectTransform)ui.TutoUI.transform;
-		tuto.title1 = Label("title1", ui.TutoUI.transform, "Tutorial");
 		tuto.text1 = Label("text1", ui.TutoUI.transform);
 		tuto.title2 = Label("title", ui.TutoUI.transform);
 		tuto.text2 = Label("text", ui.TutoUI.transform);
@@ -472,7 +469,7 @@ public class Scene
 				replace = i >= 4 && i < 13 ? "20" : "", replace2 = "" });
 		tuto.steps = steps.ToArray();
 
-		var ads = UnityEngine.Object.FindObjectOfType<UnityAdsManager>();
+		var ads = Object.FindObjectOfType<UnityAdsManager>();
 		var factory = Add<BonusFactory>(New("BonusFactory", null));
 		factory.prefabs = BonusPrefabs();
 
@@ -502,7 +499,7 @@ public class Scene
 		ui = Add<UIManager>(uiGO);
 		var home = Add<HomeScript>(New("HomeScript", null));
 		var ads = Add<UnityAdsManager>(New("UnityAdsManager", null));
-		var features = UnityEngine.Object.FindObjectOfType<FeatureChecker>();
+		var features = Object.FindObjectOfType<FeatureChecker>();
 
 		// lights: curtains and their patterns, spotlights
 		ui.curtains = new Material("curtains");
@@ -521,7 +518,7 @@ public class Scene
 			var s = Add<SpotlightScript>(Img("spotlight " + (i + 1), c).gameObject);
 			s.possibleColors = new[] { new Color(1, 0.2f, 0.6f), new Color(0.2f, 0.6f, 1), new Color(1, 0.9f, 0.2f) };
 			s.RedLight = new Color(1, 0, 0, 0.6f);
-			s.minRot = i == 0 ? -60 : 60; s.maxRot = i == 0 ? 60 : 180; s.LostRot = 0; s.OutRot = i == 0 ? -90 : 270;
+			s.minRot = i == 0 ? -60 : 60; s.maxRot = i == 0 ? 60 : 180; s.OutRot = i == 0 ? -90 : 270;
 			s.minSpeed = 0.3f; s.maxSpeed = 0.8f;
 			ui.spots[i] = s;
 		}
@@ -572,7 +569,6 @@ public class Scene
 		home.icn_gamecenter = Img("game services icon", h);
 		home.sp_Connected = new Sprite("connected");
 		home.sp_Disconnected = new Sprite("disconnected");
-		home.sp_IOS = new Sprite("game center");
 		Btn("Play", h, () => ui.Track("Play"), ui.DisableSpot, Go(() => ui.ModeUI));
 		var settings = Panel("Settings", c);
 		Btn("Settings", h, () => ui.Track("Settings"), () => settings.SetActive(true));
@@ -590,7 +586,7 @@ public class Scene
 		Btn("Other games", quit.transform, home.OtherGames);
 
 		var ps = ui.PlayServicesUI.transform;
-		home.ConnexionBTN = Btn("Connect", ps, home.Connect).gameObject;
+		home.ConnexionBTN = Btn("Connect", ps, home.Connect, home.UpdateGPGS).gameObject;
 		home.AchievementBTN = Btn("Achievements", ps, home.ShowAchievement).gameObject;
 		home.LeaderboardBTN = Btn("Leaderboards", ps, home.ShowLeaderboard).gameObject;
 		Btn("Close", ps, () => ui.PlayServicesUI.SetActive(false));
@@ -600,6 +596,7 @@ public class Scene
 		ui.soundToggle = Img("sound icon", st);
 		ui.SoundOn = new Sprite("sound on");
 		ui.SoundOFF = new Sprite("sound off");
+		ui.soundToggle.sprite = ui.SoundOn;
 		features.pachinko_t = Switch("Pachinko", st, true, features.PachinkoToggle);
 		features.speakers_t = Switch("Speakers", st, false, features.SpeakersToogle);
 		features.inflating_t = Switch("Inflating", st, false, features.InflatingToggle);
@@ -641,8 +638,8 @@ public class Scene
 			var lb = Add<LevelButton>(b);
 			Add<Animator>(b);
 			var ab = Add<AdvancedButton>(b);
-			ab.onClick.AddListener(ui.TrackLaunch);
 			ab.onClick.AddListener(lb.Launch);
+			ab.onClick.AddListener(ui.TrackLaunch);
 			ab.onClick.AddListener(() => Later(0.5f, ui.Activate));
 			Set(lb, "_Background_normal", Img("normal", b.transform));
 			Set(lb, "_Background_selected", Img("selected", b.transform));
@@ -689,8 +686,6 @@ public class Scene
 		pulse.enabled = false;
 		Add<LevelProgression>(Label("level", gm).gameObject);
 		Btn("Pause", gm, () => game.Pause(true));
-		ui.levelLabel = Label("level number", gm);
-		ui.noLabel = Label("no", gm);
 
 		ui.TutoUI = Panel("Tutorial", c);
 		ui.TutoCanvas = Add<Canvas>(ui.TutoUI);
@@ -760,7 +755,6 @@ public class Scene
 		ads.ticket = new Sprite("ticket");
 		ads.time = new Sprite("time");
 		ads.bubble = new Sprite("bubble");
-		ads.buyed = new RefAudioClip { name = "buyed" };
 		ads.videoAvailableTicket = Int("videoAvailableTicket", 3);
 		ads.lastTicket = Pref<PlayerPreferenceDateTime>("lastTicketAd");
 		Btn("Yes", ad, ads.Yes);

@@ -11,7 +11,7 @@ public class ColorBomb : AbstractBonusMalus {
 	public float fuse = 10f;
 	public float blast = 1.5f;
 
-	private float born;
+	private float burnt;
 	private Enums.eBBColor _color;
 
 	public Enums.eBBColor color {
@@ -26,7 +26,11 @@ public class ColorBomb : AbstractBonusMalus {
 		base.WakeMeUp();
 		Drop();
 		color = GameScript.Mode.ColorAssignation();
-		born = Time.time;
+	}
+
+	void Update(){
+		// The fuse burns in play time only.
+		if (GameScript.Playing) burnt += Time.deltaTime;
 	}
 
 	public override bool UpdateMe(){
@@ -34,7 +38,7 @@ public class ColorBomb : AbstractBonusMalus {
 		if (others.Count > 1) others.Remove(color);
 		color = others[Random.Range(0, others.Count)];
 		SoundEventManager.I.Play(AudioCollection.I.malus_bomb_tick);
-		return Time.time - born >= fuse;
+		return burnt >= fuse;
 	}
 
 	public override int ClickMe(Spawner<Bubble> bubbles){

@@ -2,11 +2,13 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Arcade only. While it is on screen the score is tripled; it runs the disco phase for its time,
-/// then ends it and goes.
+/// Arcade only. While it is on screen the score is tripled; it runs the disco phase for its time or
+/// until the game ends. Going, even when the level is cleaned away, ends the phase.
 /// </summary>
 public class Disco : AbstractBonusMalus {
 	public float time = 10f;
+
+	private Arcade arcade;
 
 	public override void WakeMeUp(){
 		base.WakeMeUp();
@@ -15,18 +17,21 @@ public class Disco : AbstractBonusMalus {
 	}
 
 	IEnumerator Party(){
-		Arcade arcade = (Arcade)GameScript.Mode;
+		arcade = (Arcade)GameScript.Mode;
 		arcade.DiscoTime = true;
 		UIManager.ItsDiscoTime();
 		// The phase only runs down while the game is playing.
 		float _t = 0f;
-		while (_t < time)
+		while (_t < time && arcade.DiscoTime)
 		{
 			if (GameScript.Playing) _t += Time.deltaTime;
 			yield return null;
 		}
-		arcade.DiscoTime = false;
-		UIManager.DiscoTimeOver();
 		DeleteMe();
+	}
+
+	void OnDestroy(){
+		if (arcade != null && arcade.DiscoTime) arcade.DiscoTime = false;
+		UIManager.DiscoTimeOver();
 	}
 }

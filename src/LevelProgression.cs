@@ -30,7 +30,7 @@ public class LevelProgression : MonoBehaviour
         }
 
         // The percentage of the pack's 20 levels finished is rounded up; 7 done shows 35%.
-        txt += (p_id + 1) + "-" + (l_id + 1) + " (" + Mathf.CeilToInt(count / 20f * 100) + "%)";
+        txt += (p_id + 1) + "-" + (l_id + 1) + " (" + Mathf.CeilToInt(count * 100 / 20f) + "%)";
         GetComponent<Text>().text = txt;
     }
 

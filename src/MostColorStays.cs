@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Linq;
 
 /// <summary>
 /// The commonest colour stays and every other live bubble pops; the points are the bubbles popped.
@@ -14,11 +13,23 @@ public class MostColorStays : AbstractBonusMalus {
 
 	public override int ClickMe(Spawner<Bubble> bubbles){
 		SoundEventManager.I.Play(AudioCollection.I.bonus_mostcolor);
-		List<Bubble> live = bubbles.Root.GetComponentsInChildren<Bubble>().Where(b => !b.dead).ToList();
+		List<Bubble> live = new List<Bubble>();
+		int[] count = new int[System.Enum.GetNames(typeof(Enums.eBBColor)).Length];
+		foreach (Bubble b in bubbles.Root.GetComponentsInChildren<Bubble>())
+		{
+			if (b.dead) continue;
+			live.Add(b);
+			count[(int)b.bbColor]++;
+		}
 		int popped = 0;
 		if (live.Count > 0)
 		{
-			Enums.eBBColor most = live.GroupBy(b => b.bbColor).OrderByDescending(g => g.Count()).First().Key;
+			// On a tie, the colour met first stays.
+			Enums.eBBColor most = live[0].bbColor;
+			foreach (Bubble b in live)
+			{
+				if (count[(int)b.bbColor] > count[(int)most]) most = b.bbColor;
+			}
 			FXManager.MostColor(most);
 			foreach (Bubble b in live)
 			{

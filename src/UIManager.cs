@@ -781,6 +781,8 @@ public class UIManager : MonoBehaviour {
         WinUI.SetActive(false);
         LostUI.SetActive(false);
         ArcadeLostUI.SetActive(false);
+        PauseUI.SetActive(false);
+        TutoUI.SetActive(false);
         ModeUI.SetActive(true);
 
         currentUI = ModeUI;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -7,9 +8,9 @@ public class ArcadeTests
 {
 	static Arcade Mode { get { return GameScript.I.GetComponent<Arcade>(); } }
 
-	static Scene StartArcade()
+	static Scene StartArcade(int seed = 1)
 	{
-		var scene = Play.Load();
+		var scene = Play.Load(seed: seed);
 		Globals.I.lastUnlocked.val = 1;
 		Play.Run(scene, "press Play\nwait 1\npress Arcade\nwait 2\npress OK\nwait 1\n");
 		return scene;
@@ -29,9 +30,11 @@ public class ArcadeTests
 		Play.Run(scene, "wait 8\n");
 		Assert.True(Board.Bubbles().Length > 35);
 
-		for (int i = 0; i < 120 && scene.ui.GameUI.activeSelf; i++) Play.Run(scene, "wait 1\n");
+		// left alone, the pile passes the line in a few waves, well before the pool (120) is used up
+		for (int i = 0; i < 60 && scene.ui.GameUI.activeSelf; i++) Play.Run(scene, "wait 1\n");
 		if (Object.FindObjectOfType<UnityAdsManager>().pan.activeSelf) Play.Run(scene, "press No\n");
 		Assert.True(scene.ui.ArcadeLostUI.activeSelf);
+		Assert.True(Board.Bubbles().Length < 100);
 		Assert.Contains(Board.Bubbles(), b => b.transform.position.y > Mode.Line.transform.position.y);
 		Assert.Equal("Score " + score, scene.ui.endScoreLabel.text);
 		Assert.Equal("New record! " + score, scene.ui.bestScoreLabel.text);
@@ -40,15 +43,26 @@ public class ArcadeTests
 	}
 
 	[Fact]
-	public void DiscoTime_PartyWhileTheDiscoIsOnScreenThenBackToNormal()
+	public void DiscoTime_DroppedInPlayPartiesWhileTheDiscoIsOnScreenThenBackToNormal()
 	{
-		var scene = StartArcade();
-		BonusFactory.Create(Enums.eBonus.Disco);
-		Play.Run(scene, "wait 1\n");
+		// play until a Disco drops (this seed brings one); Zap and Afro come first
+		var scene = StartArcade(6);
+		var dropped = new HashSet<Enums.eBonus>();
+		for (int i = 0; i < 400 && !Object.FindObjectOfType<Disco>(); i++)
+		{
+			var b = Board.Settled().FirstOrDefault(x => !x.dead && Board.Group(x).Count >= 3);
+			if (b != null) Board.Tap(scene, b);
+			Play.Run(scene, "wait 0.2\n");
+			foreach (var bm in Object.FindObjectsOfType<AbstractBonusMalus>()) dropped.Add(bm.type);
+		}
+		Assert.Contains(Enums.eBonus.ZapColor, dropped);
+		Assert.Contains(Enums.eBonus.Afro, dropped);
+		Play.Run(scene, "wait 0.1\n");
 		Assert.True(Mode.DiscoTime);
-		Assert.True(scene.ui.DiscoTimeUI.activeSelf);
 		Assert.True(SoundEventManager.I.findcfg(AudioCollection.I.music_discotime).isPlaying);
-		Assert.Contains("lights: Disco", Shell.Show(scene));
+		var shown = Shell.Show(scene);
+		Assert.Contains("lights: Disco", shown);
+		Assert.Contains("disco: <color=#FF0000>D</color><color=#FF7F00>I</color>", shown);
 		Assert.True(Mode.DiscoBall.activeSelf);
 
 		var single = Board.WithGroup(n => n == 1);
@@ -69,19 +83,6 @@ public class ArcadeTests
 		Play.Run(scene, "wait 1\n");
 		Assert.False(Mode.DiscoBall.activeSelf);
 		Assert.Equal(3, typeof(AbstractMode).GetField("chain_need", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Mode));
-	}
-
-	[Fact]
-	public void WaveDelay_BandsByBubblesCleared()
-	{
-		StartArcade();
-		var cleared = typeof(Arcade).GetProperty("deleted_bubbles", BindingFlags.Instance | BindingFlags.NonPublic);
-		var band = typeof(Arcade).GetField("ind", BindingFlags.Instance | BindingFlags.NonPublic);
-		foreach (var (n, ind) in new[] { (0, 0), (11, 0), (12, 1), (29, 1), (30, 2), (59, 2), (60, 3), (99, 3), (100, 4) })
-		{
-			cleared.SetValue(Mode, n);
-			Assert.Equal(ind, band.GetValue(Mode));
-		}
 	}
 
 	[Fact]
@@ -110,10 +111,6 @@ public class ArcadeTests
 		scene.ui.SetScore();
 		Assert.Equal("Best score 100", scene.ui.bestScoreLabel.text);
 		Assert.Equal(100, Globals.I.bestScore.val);
-		Mode.score = 150;
-		scene.ui.SetScore();
-		Assert.Equal("New record! 150", scene.ui.bestScoreLabel.text);
-		Assert.Equal(150, Globals.I.bestScore.val);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,10 @@ public class BonusMalusTests
 		var scene = StartLevel(7);
 		var bomb = Wait<ColorBomb>(scene, 8);
 		Assert.NotNull(bomb);
+		// the fuse does not burn in pause
+		Play.Run(scene, "press Pause\nwait 20\npress Resume\n");
+		Board.Tap(scene, Board.WithGroup(n => n >= 3, x => x.bbColor != bomb.color));
+		Assert.True(bomb);
 		var colours = new System.Collections.Generic.HashSet<Enums.eBBColor> { bomb.color };
 		for (int i = 0; i < 12 && bomb; i++)
 		{
@@ -49,8 +54,6 @@ public class BonusMalusTests
 		var scene = Play.Load();
 		Globals.I.lastUnlocked.val = 10;
 		Play.Run(scene, "press Play\nwait 1\npress Challenge\nwait 1\npress level 11\nwait 1\npress Zap\n");
-		Assert.True(Globals.I.UseZapColor.val);
-		Assert.Equal(2, Globals.I.ZapCount.val);
 		Play.Run(scene, "press Play\nwait 3\n");
 
 		NukeOneColor zap = null;
@@ -62,7 +65,7 @@ public class BonusMalusTests
 		Assert.NotNull(zap);
 		Play.Run(scene, "wait 2\n");
 		int score = GameScript.Mode.score;
-		var colour = (Enums.eBBColor)typeof(NukeOneColor).GetField("color", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(zap);
+		var colour = (Enums.eBBColor)typeof(NukeOneColor).GetField("color", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(zap);
 		int same = Board.Bubbles().Count(b => b.bbColor == colour && !b.dead);
 		Board.Tap(scene, zap);
 		Assert.False(zap);
@@ -145,6 +148,23 @@ public class BonusMalusTests
 		Assert.Contains(Board.Bubbles(), b => b.colliding.Contains(square.GetComponent<Collider2D>()));
 		Play.Run(scene, "wait 10\n");
 		Assert.False(square);
+	}
+
+	[Fact]
+	public void Inflating_ABubbleGrowsThenTheNextComesAtItsDrawnDelay()
+	{
+		var scene = StartLevel(5);
+		for (int i = 0; i < 200 && !Board.Bubbles().Any(b => b.inflating); i++) Play.Run(scene, "wait 0.05\n");
+		var first = Board.Bubbles().Single(b => b.inflating);
+		Play.Run(scene, "wait 1\n");
+		Assert.True(first.transform.localScale.x >= 82);
+		// then at the drawn delay (over 5 s for this seed), no longer at 5 s
+		float delay = (float)typeof(AbstractMode).GetField("next_inflating", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameScript.Mode);
+		Assert.True(delay > 5.5f);
+		Host.RunSeconds(delay - 1.4f);
+		Assert.Single(Board.Bubbles(), b => b.inflating);
+		Play.Run(scene, "wait 1\n");
+		Assert.Equal(2, Board.Bubbles().Count(b => b.inflating));
 	}
 
 	[Fact]

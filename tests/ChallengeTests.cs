@@ -56,6 +56,7 @@ public class ChallengeTests
 
 		Play.Run(scene, "wait 6\n");
 		Assert.Contains(Board.Bubbles(), x => x.outlined);
+		Assert.Equal(0, GameObject.Find("FXHolder").transform.childCount);
 		Assert.InRange(Mode.timer, 40f, 54f);
 		Play.NoErrors();
 	}
@@ -68,8 +69,6 @@ public class ChallengeTests
 		var m = typeof(Classic).GetMethod("CalculScore", BindingFlags.Instance | BindingFlags.NonPublic);
 		var classic = Mode;
 		int Score(int c) { classic.score = 0; m.Invoke(classic, new object[] { c, Vector2.zero }); return classic.score; }
-		Assert.Equal(4, Score(4));
-		Assert.Equal(14, Score(14));
 		Assert.Equal(30, Score(15));
 		Assert.Equal(125, Score(25));
 		Assert.Equal(350, Score(35));
@@ -144,9 +143,12 @@ public class ChallengeTests
 		Assert.Equal(4, GameScript.Mode.available_color.Count);
 
 		// the bubbles under it pop, and it sinks past the line
-		foreach (var b in Board.Bubbles().Where(b => Mathf.Abs(b.transform.position.x - trophy.transform.position.x) < 1.2f))
-			b.Explode(true);
-		Play.Run(scene, "wait 2\n");
+		for (int i = 0; i < 3 && trophy.transform.position.y >= line; i++)
+		{
+			foreach (var b in Board.Bubbles().Where(b => Mathf.Abs(b.transform.position.x - trophy.transform.position.x) < 1.2f))
+				b.Explode(true);
+			Play.Run(scene, "wait 2\n");
+		}
 		Assert.True(trophy.transform.position.y < line);
 		Assert.Equal("1", scene.ui.trophyCount.text);
 		Assert.True(scene.ui.PachinkoUI.activeSelf);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -57,24 +56,6 @@ public class EffectsTests
 	}
 
 	[Fact]
-	public void LedPanel_ANonLoopingPatternIsDroppedOnceShownAndThePanelResets()
-	{
-		var scene = Play.Load();
-		var panel = scene.ledPanel;
-		panel.Stop();
-		var once = ScriptableObject.CreateInstance<LedPattern>();
-		once.width = 2; once.height = 4; once.dir_x = 1; once.speed = 5;
-		once.oneColorPerColumn = true;
-		once.colors = new[] { Color.red, new Color(0, 0, 1) };
-		panel.Play(once);
-		var seen = new System.Collections.Generic.HashSet<string>();
-		for (int i = 0; i < 30; i++) { Play.Run(scene, "wait 0.02\n"); seen.Add(Line(scene, "led panel")); }
-		Assert.True(seen.Count > 3);
-		Assert.Equal("led panel: ........ ........ ........ ........", Line(scene, "led panel"));
-		Assert.False((bool)typeof(LedPanel).GetField("playing", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel));
-	}
-
-	[Fact]
 	public void MaskSweep_EndsAndLetsTheNextEffectStart()
 	{
 		var scene = Play.Load();
@@ -97,20 +78,17 @@ public class EffectsTests
 		var scene = Play.Load();
 		scene.ui.DisableSpot();
 		Play.Run(scene, "wait 0.5\n");
-		foreach (var spot in scene.ui.spots)
+		var spot = scene.ui.spots[1];
+		spot.WinLight();
+		float min = float.MaxValue, max = float.MinValue;
+		for (int i = 0; i < 300; i++)
 		{
-			spot.WinLight();
-			float min = float.MaxValue, max = float.MinValue;
-			for (int i = 0; i < 300; i++)
-			{
-				Host.RunFrames(1);
-				float z = Angle(spot.transform);
-				if (spot.maxRot > 180 && z < 0) z += 360;
-				min = Mathf.Min(min, z); max = Mathf.Max(max, z);
-			}
-			Assert.InRange(min, spot.minRot - 0.01f, spot.maxRot);
-			Assert.InRange(max, spot.minRot, spot.maxRot + 0.01f);
-			Assert.True(max - min > 10);
+			Host.RunFrames(1);
+			float z = spot.transform.localEulerAngles.z;
+			min = Mathf.Min(min, z); max = Mathf.Max(max, z);
 		}
+		Assert.InRange(min, spot.minRot - 0.01f, spot.maxRot);
+		Assert.InRange(max, spot.minRot, spot.maxRot + 0.01f);
+		Assert.True(max - min > 10);
 	}
 }

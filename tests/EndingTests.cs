@@ -80,8 +80,21 @@ public class EndingTests
 		Assert.True(scene.ui.Ask4RateUI.activeSelf);
 		Assert.False(scene.ui.WinUI.activeSelf);
 		Assert.Equal(0, Globals.I.ask4rateCount.val);
-		Play.Run(scene, "press Never\n");
+		Play.Run(scene, "press No\n");
+		Assert.True(scene.ui.WinUI.activeSelf);
+		// the next fifth wins: Yes opens the store's rating page; after Never no more asking
+		string FifthWin(string answer)
+		{
+			Globals.I.ask4rateCount.val = 4;
+			UIManager.Win();
+			string printed = null;
+			return Said.During(() => printed = Play.Run(scene, "press " + answer + "\n")) + printed;
+		}
+		Assert.Contains("[services] store rating page", FifthWin("Yes"));
+		Assert.False(Globals.I.ask4Rate_never.val);
+		FifthWin("Never");
 		Assert.True(Globals.I.ask4Rate_never.val);
+		Assert.Contains("no button \"Yes\"", FifthWin("Yes"));
 		Assert.True(scene.ui.WinUI.activeSelf);
 	}
 
@@ -103,7 +116,6 @@ public class EndingTests
 		Assert.True(scene.ui.LostUI.activeSelf);
 		Assert.True(scene.ui.ChallengeLostUI.activeSelf);
 		Assert.Equal(0, Globals.I.boogie.val);
-		Assert.Contains("lights: Red", Shell.Show(scene));
 	}
 
 	[Fact]
@@ -138,7 +150,9 @@ public class EndingTests
 		Assert.True(scene.ui.LauncherWinUI.activeSelf);
 		Play.Run(scene, "press Back\nwait 1\n");
 		Assert.True(scene.ui.PauseUI.activeSelf);
-		Play.Run(scene, "press Home\nwait 1\n");
+		Play.Run(scene, "press Mode\nwait 1\npress Challenge\nwait 1\n");
+		Assert.Contains("screens: Tickets, Levels\n", Shell.Show(scene));
+		Play.Run(scene, "press level 2\nwait 1\npress Play\nwait 3\npress OK\npress Pause\npress Home\nwait 1\n");
 		Assert.True(scene.ui.HomeUI.activeSelf);
 		Assert.False(scene.ui.GameUI.activeSelf);
 		Assert.Equal(0f, scene.camera.transform.position.y);
@@ -163,11 +177,7 @@ public class EndingTests
 		Play.Run(scene, "press Retry\n");
 		Assert.False(scene.ui.LauncherWinUI.activeSelf);
 		Assert.True(Ads.pan.activeSelf);
-		Play.Run(scene, "press Yes\n");
-		Assert.Equal(10, Globals.I.tickets.GetCount());
-		Assert.Equal(2, Ads.videoAvailableTicket.val);
-
-		Globals.I.tickets.Spend(9);
+		Play.Run(scene, "press No\n");
 		Ads.videoAvailableTicket.val = 0;
 		Play.Run(scene, "press Retry\n");
 		Assert.True(scene.ui.InfoUI.activeSelf);

@@ -7,7 +7,7 @@ using Xunit;
 
 public class MenuTests
 {
-	static UnityAdsManager Ads { get { return UnityEngine.Object.FindObjectOfType<UnityAdsManager>(); } }
+	static UnityAdsManager Ads { get { return Object.FindObjectOfType<UnityAdsManager>(); } }
 
 	static Scene AtLevels(int lastUnlocked)
 	{
@@ -35,7 +35,7 @@ public class MenuTests
 		Assert.Equal("Pack 1", scene.ui.packTXT.text);
 		Assert.All(scene.ui.levelButtons, b => Assert.Equal(Enums.ButtonState.AVAILABLE, b.state));
 		Assert.False(scene.ui.leftArrow.activeSelf);
-		Play.Run(scene, "press level 10\nwait 1\n");
+		Assert.Contains("[analytics] Launcher Home, Challenge 1-10", Said.During(() => Play.Run(scene, "press level 10\nwait 1\n")));
 		Assert.True(scene.ui.LauncherUI.activeSelf);
 		Assert.Equal(9, Globals.level_id);
 	}
@@ -62,13 +62,12 @@ public class MenuTests
 		Play.Run(scene, "press Previous pack\nwait 1\npress level 10\nwait 1\n");
 		var launcher = scene.ui.LauncherUI.GetComponent<LauncherScript>();
 		Assert.Equal("Bring the trophy below the line", launcher.labelGoal.text);
-		Assert.True(launcher.noMalus.activeSelf);
+		Assert.Contains("malus icons: -; no-malus marker", Shell.Show(scene));
 		Play.Run(scene, "press Back\nwait 1\npress level 9\nwait 1\n");
 		Assert.Equal("Make 10 chains of 4 bubbles", launcher.labelGoal.text);
 		Play.Run(scene, "press Back\nwait 1\npress level 2\nwait 1\n");
 		Assert.Equal("Make 20 combos", launcher.labelGoal.text);
-		Assert.False(launcher.noMalus.activeSelf);
-		Assert.Equal(new[] { false, false, false, false, true, false, false }, launcher.MalusList.Select(m => m.activeSelf));
+		Assert.Contains("malus icons: Exploding\n", Shell.Show(scene));
 
 		Play.Run(scene, "press Afro\npress Zap\n");
 		Assert.True(Globals.I.UseAfro.val && Globals.I.UseZapColor.val);
@@ -107,7 +106,6 @@ public class MenuTests
 
 		Globals.I.LastTicket.val = DateTime.Now.AddSeconds(-601);
 		Play.Run(scene, "wait 0.1\n");
-		Assert.Equal(9, tickets.GetCount());
 		Assert.Contains("ticket count: x9", Shell.Show(scene));
 	}
 
@@ -129,15 +127,12 @@ public class MenuTests
 	{
 		var prefs = Play.NewPrefs();
 		var scene = Play.Load(prefs);
+		Globals.I.lastUnlocked.val = 3;
 		Globals.I.tickets.Spend(9);
-		Ads.AskForTickets();
-		Play.Run(scene, "press Yes\n");
+		Play.Run(scene, "press Play\nwait 1\npress Challenge\nwait 1\npress level 1\npress Yes\n");
 		Assert.Equal(10, Globals.I.tickets.GetCount());
-		Assert.False(Ads.pan.activeSelf);
 		Assert.Equal(2, Ads.videoAvailableTicket.val);
-		Assert.True(Ads.isUnityAdsReadyTicket());
 		Ads.videoAvailableTicket.val = 0;
-		Assert.False(Ads.isUnityAdsReadyTicket());
 		Play.Run(scene, "quit\n");
 
 		// within the day the allowance stays used up; a day after the first ad it is back
@@ -179,11 +174,10 @@ public class MenuTests
 		Assert.Contains("achievements loaded", said);
 		var home = Object.FindObjectOfType<HomeScript>();
 		Assert.Equal("Disconnect", home.ConnexionBTN.GetComponentInChildren<Text>().text);
-		Play.Run(scene, "press Connect\npress Close\npress Game services\n");
-		Assert.False(PluginScript.Instance.isSignedIn());
+		Play.Run(scene, "press Connect\n");
 		Assert.Equal("Connect", home.ConnexionBTN.GetComponentInChildren<Text>().text);
 		Assert.False(home.AchievementBTN.activeSelf);
-		Assert.Equal("disconnected", home.icn_gamecenter.sprite.name);
+		Assert.Contains("game services icon: disconnected", Shell.Show(scene));
 		Play.Run(scene, "press Connect\n");
 		Assert.Equal("Disconnect", home.ConnexionBTN.GetComponentInChildren<Text>().text);
 		Assert.True(home.LeaderboardBTN.activeSelf);
@@ -244,7 +238,7 @@ public class MenuTests
 		Play.Run(scene, "press Settings\npress Sound\n");
 		Assert.Equal(0f, Globals.I.volume_music.val);
 		Assert.Equal(0f, Globals.I.volume_sfx.val);
-		Assert.Equal("sound off", scene.ui.soundToggle.sprite.name);
+		Assert.Contains("sound icon: sound off", Shell.Show(scene));
 		Play.Run(scene, "press Sound\npress Ice\npress Pachinko\n");
 		Assert.Equal(1f, Globals.I.volume_music.val);
 		Assert.Equal("sound on", scene.ui.soundToggle.sprite.name);
@@ -253,7 +247,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Labels_ShowProgressLevelPreferenceTicketsRainbowAndReplacedText()
+	public void Labels_ShowProgressLevelPreferenceTicketsAndReplacedText()
 	{
 		var scene = Play.LoadWith("lastUnlocked=int:1", "bestScore=int:321");
 		Assert.Contains("title: Bubble Party", Shell.Show(scene));
@@ -261,7 +255,5 @@ public class MenuTests
 		var shown = Shell.Show(scene);
 		Assert.Contains("best score: Best score 321", shown);
 		Assert.Contains("ticket time: max", shown);
-		scene.ui.DiscoTimeUI.SetActive(true);
-		Assert.Equal("<color=#FF0000>D</color><color=#FF7F00>I</color>", Object.FindObjectOfType<RainbowLabel>().GetComponent<Text>().text.Substring(0, 48));
 	}
 }

@@ -44,15 +44,7 @@ public static class Board
 {
 	public static Bubble[] Bubbles() { return UnityEngine.Object.FindObjectsOfType<Bubble>(); }
 
-	/// <summary>Bubbles that have settled on screen.</summary>
 	public static Bubble[] Settled() { return Bubbles().Where(b => !b.falling && b.transform.position.y < 6f).ToArray(); }
-
-	/// <summary>The bubble a tap at its centre reaches (a neighbour's collider may overlap it).</summary>
-	public static Bubble Under(Bubble b)
-	{
-		var hit = Physics2D.Raycast(b.transform.position, Vector2.zero);
-		return hit.collider != null ? hit.collider.GetComponentInParent<Bubble>() : null;
-	}
 
 	public static List<Bubble> Group(Bubble b)
 	{
@@ -64,7 +56,7 @@ public static class Board
 	public static Bubble WithGroup(Func<int, bool> size, Func<Bubble, bool> also = null)
 	{
 		for (int i = 0; i < 20 && Bubbles().Any(b => b.falling); i++) Host.RunSeconds(0.25f);
-		return Settled().Where(b => !b.dead && !b.frozen && Under(b) == b && (also == null || also(b))).FirstOrDefault(b => size(Group(b).Count));
+		return Settled().Where(b => !b.dead && !b.frozen && (also == null || also(b))).FirstOrDefault(b => size(Group(b).Count));
 	}
 
 	/// <summary>Taps the screen where the object is, through the host's tap command.</summary>

@@ -20,9 +20,8 @@ public class StartTests
 		Assert.NotNull(GameScript.I);
 		Assert.NotNull(AudioCollection.I);
 		Assert.NotNull(SoundEventManager.I);
-		// the first launch signs in, and the icon follows
 		Assert.True(PluginScript.Instance.isSignedIn());
-		Assert.Equal("connected", Object.FindObjectOfType<HomeScript>().icn_gamecenter.sprite.name);
+		Assert.Contains("game services icon: connected", shown);
 		Play.NoErrors();
 	}
 
@@ -50,7 +49,7 @@ public class StartTests
 		var prefs = Play.NewPrefs();
 		var scene = Play.Load(prefs);
 		Globals.I.lastUnlocked.val = 23;
-		Globals.I.finished_level[20] = true;
+		for (int i = 20; i < 23; i++) Globals.I.finished_level[i] = true;
 		Globals.I.bestScore.val = 480;
 		Globals.I.tickets.Spend(2);
 		var spentAt = Globals.I.LastTicket.val;
@@ -62,7 +61,7 @@ public class StartTests
 
 		scene = Play.Load(prefs);
 		var shown = Shell.Show(scene);
-		Assert.Contains("progression: 2-4 (5%)", shown);
+		Assert.Contains("progression: 2-4 (15%)", shown);
 		Assert.Contains("ticket count: x8", shown);
 		Assert.Equal(480, Globals.I.bestScore.val);
 		Assert.True(Globals.I.finished_level[20]);

@@ -12,7 +12,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; } = Host.Step;
-		public static float fixedDeltaTime { get { return Host.Step; } }
 		public static float time { get; internal set; }
 		public static float timeSinceLevelLoad { get; internal set; }
 	}
@@ -115,14 +114,13 @@ namespace UnityEngine
 
 	public class Texture2D : Object { public Texture2D(string name) { this.name = name; } }
 
-	/// <summary>Keeps the textures and floats set on it.</summary>
+	/// <summary>Keeps the textures set on it; a shader float has no effect without rendering.</summary>
 	public class Material : Object
 	{
-		public readonly Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
-		public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		readonly Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
 		public Material(string name) { this.name = name; }
 		public void SetTexture(string property, Texture2D t) { textures[property] = t; }
-		public void SetFloat(string property, float v) { floats[property] = v; }
+		public void SetFloat(string property, float v) { }
 		public Texture2D GetTexture(string property) { return textures.TryGetValue(property, out var t) ? t : null; }
 	}
 
@@ -142,10 +140,9 @@ namespace UnityEngine
 	public class ParticleSystem : MonoBehaviour
 	{
 		public Color startColor = Color.white;
-		public float duration = 1f;
-		public bool destroyOnStop = true;
 		float age;
-		void Update() { age += Time.deltaTime; if (destroyOnStop && age >= duration) Destroy(gameObject); }
+		// plays for a second, then removes its object (a system whose stop action is Destroy)
+		void Update() { age += Time.deltaTime; if (age >= 1f) Destroy(gameObject); }
 	}
 
 	public static class LayerMask

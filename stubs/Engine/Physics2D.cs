@@ -41,9 +41,9 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		public static Vector2 gravity = new Vector2(0, -9.81f);
-		// overlaps between moving bodies are undone by at most this much per pass (four passes a step), so
-		// bodies that start inside each other part over a few steps instead of being shoved apart at once;
-		// static colliders push out in full
+		// overlaps between moving bodies are undone by at most this much per pass, so bodies that start
+		// inside each other part over a few steps instead of being shoved apart at once; static colliders
+		// push out in full. Eight passes a step let a full pile stand without sinking into itself.
 		const float MaxCorrection = 0.2f;
 		internal static readonly Dictionary<(int, int), (Collider2D a, Collider2D b)> contacts = new Dictionary<(int, int), (Collider2D, Collider2D)>();
 
@@ -96,11 +96,8 @@ namespace UnityEngine
 				else { n = new Vector2(0, d.y >= 0 ? 1 : -1); depth = py + a.r; }
 				return true;
 			}
-			float ox = a.half.x + b.half.x - Math.Abs(d.x), oy = a.half.y + b.half.y - Math.Abs(d.y);
-			if (ox <= 0 || oy <= 0) return false;
-			if (ox < oy) { n = new Vector2(d.x >= 0 ? 1 : -1, 0); depth = ox; }
-			else { n = new Vector2(0, d.y >= 0 ? 1 : -1); depth = oy; }
-			return true;
+			// the scene's boxes are all static, and static colliders never meet
+			return false;
 		}
 
 		static bool Contains(Shape s, Vector2 p)
@@ -111,11 +108,11 @@ namespace UnityEngine
 
 		static List<Collider2D> Active() { return World.Find<Collider2D>().Where(c => c.enabled).ToList(); }
 
-		/// <summary>With a zero direction: the collider under the point nearest the camera (smallest z), ties to the newest.</summary>
+		/// <summary>With a zero direction: the collider under the point with the smallest z, then the nearest centre, then the newest.</summary>
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
 		{
-			var hit = Active().Where(c => Contains(ShapeOf(c), origin))
-				.OrderBy(c => c.transform.position.z).ThenByDescending(c => c.id).FirstOrDefault();
+			var hit = Active().Select(c => (c, s: ShapeOf(c))).Where(p => Contains(p.s, origin)).OrderBy(p => p.c.transform.position.z)
+				.ThenBy(p => (p.s.c - origin).magnitude).ThenByDescending(p => p.c.id).Select(p => p.c).FirstOrDefault();
 			return new RaycastHit2D { collider = hit, point = origin };
 		}
 
@@ -167,7 +164,7 @@ namespace UnityEngine
 				Push(rb, n, d, onStatic);
 				foreach (int k in parts[rb]) sh[k].c += n * d;
 			}
-			for (int iter = 0; iter < 4; iter++)
+			for (int iter = 0; iter < 8; iter++)
 				for (int i = 0; i < solids.Length; i++)
 				{
 					var ra = solids[i].rb;

@@ -24,7 +24,6 @@ namespace UnityEngine
 		internal bool done;
 		internal int kind, frame, fixedCount;
 		internal float until;
-		internal Coroutine waitFor;
 	}
 
 	public static class Host
@@ -217,7 +216,6 @@ namespace UnityEngine
 				if (y is WaitForSeconds w) { co.kind = 1; co.until = Time.time + w.seconds; }
 				else if (y is WaitForEndOfFrame) { co.kind = 2; co.frame = inFrame && !endOfFrame ? frame : frame + 1; }
 				else if (y is WaitForFixedUpdate) { co.kind = 3; co.fixedCount = fixedCount; }
-				else if (y is Coroutine c) { co.kind = 4; co.waitFor = c; }
 				return;
 			}
 		}
@@ -229,7 +227,6 @@ namespace UnityEngine
 			{
 				case 1: return frame >= co.frame && Time.time >= co.until - 1e-5f;
 				case 3: return fixedCount > co.fixedCount;
-				case 4: return co.waitFor == null || co.waitFor.done;
 				default: return frame >= co.frame;
 			}
 		}
@@ -313,13 +310,13 @@ namespace UnityEngine
 				foreach (var c in starts)
 					if (!c.destroyed && c.running && !c.started) { c.started = true; Send((MonoBehaviour)c, "Start"); }
 
-				Physics2D.Simulate(Time.fixedDeltaTime);
+				Physics2D.Simulate(Host.Step);
 				fixedCount++;
 				RunCoroutines(3);
 
 				foreach (var mb in Find<MonoBehaviour>().ToArray()) if (mb.running && mb.started && !mb.destroyed) Send(mb, "Update");
 				RunInvokes();
-				RunCoroutines(0, 1, 4);
+				RunCoroutines(0, 1);
 				foreach (var mb in Find<MonoBehaviour>().ToArray()) if (mb.running && mb.started && !mb.destroyed) Send(mb, "LateUpdate");
 				endOfFrame = true;
 				RunCoroutines(2);

@@ -49,31 +49,29 @@ namespace UnityEngine.UI
 
 	public class Text : Graphic { public string text = ""; }
 
-	public class Selectable : Behaviour { public bool interactable = true; }
-
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Behaviour, IPointerClickHandler
 	{
 		public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-		public void OnPointerClick(PointerEventData eventData) { if (isActiveAndEnabled && interactable) Press(); }
+		public void OnPointerClick(PointerEventData eventData) { if (isActiveAndEnabled) Press(); }
 		protected virtual void Press() { onClick.Invoke(); }
 	}
 
-	public class Slider : Selectable
+	public class Slider : Behaviour
 	{
-		public float minValue = 0f, maxValue = 1f;
+		public float maxValue = 1f;
 		float _value;
-		public float value { get { return _value; } set { _value = Mathf.Clamp(value, minValue, maxValue); } }
+		public float value { get { return _value; } set { _value = Mathf.Clamp(value, 0f, maxValue); } }
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler
+	public class Toggle : Behaviour, IPointerClickHandler
 	{
 		public class ToggleEvent : UnityEvent<bool> { }
 		public bool isOn = true;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			if (!isActiveAndEnabled || !interactable) return;
+			if (!isActiveAndEnabled) return;
 			isOn = !isOn;
 			onValueChanged.Invoke(isOn);
 		}

@@ -1,6 +1,6 @@
 // Replacement for the maker's UI framework (not the original): AdvancedButton (a button that plays
 // its clip when pressed), Pan (a panel that runs its entries' "in" animations when it is enabled),
-// Lerp (an easing curve), UI (keeps the interface animating for a while) and the [achievment] tag.
+// Lerp (an easing curve), UI (animateFor, which has nothing to redraw here) and the [achievment] tag.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,7 +75,6 @@ public class Pan : MonoBehaviour
 
 public class UI : MonoBehaviour
 {
-	float animatingUntil;
-	public bool animating { get { return Time.time < animatingUntil; } }
-	public void animateFor(float seconds) { animatingUntil = Mathf.Max(animatingUntil, Time.time + seconds); }
+	// nothing is drawn here, so there is no redraw to keep going
+	public void animateFor(float seconds) { }
 }
