@@ -21,7 +21,7 @@ public class AbstractBonusMalus : MonoBehaviour {
 		float _y = -350f;
 		var worldPos = Camera.main.ViewportToWorldPoint(new Vector3(1f, 1f, Camera.main.nearClipPlane));
 		//converting world position to game holder local position
-		worldPos = transform.parent.InverseTransformVector(worldPos);
+		worldPos = transform.parent.InverseTransformPoint(worldPos);
 		_y = worldPos.y;
 	}
 	

@@ -223,7 +223,7 @@ public abstract class AbstractMode : MonoBehaviour
 				
 		// An empty board refills with 50 bubbles.
 		if (sp_bubble.Count == 0)
-			StartCoroutine(SpawningBubble(50));
+			StartCoroutine(spawn_routine = SpawningBubble(50));
 			
 		// A hint appears after 5 s without a click, and only when none is shown; any click clears
 		// it.
@@ -453,7 +453,7 @@ public abstract class AbstractMode : MonoBehaviour
 		if (_tap++ % 2 == 0)
 		{
 			int howMuch = UnityEngine.Random.Range(8, 15);
-			StartCoroutine(SpawningBubble(howMuch));
+			StartCoroutine(spawn_routine = SpawningBubble(howMuch));
 		}
 	}
 	
@@ -540,10 +540,11 @@ public abstract class AbstractMode : MonoBehaviour
 	protected virtual void ManageBonus(bool isOk)
 	{
 
-		if (available_bonus.Count == 0) return;
+		if (available_bonus.Count == 0 || !isOk) return;
 				
-		// Post-increment compares the old count. With next_bonus at 3, the spawn happens on the
-		// 5th call, so bonuses come every 4 to 7 calls (next_bonus is 2 to 5).
+		// Only successful pops count. Post-increment compares the old count. With next_bonus at
+		// 3, the spawn happens on the 5th pop, so bonuses come every 4 to 7 pops (next_bonus is 2
+		// to 5).
 		if (spawn_bonus++ > next_bonus)
 		{
 			// get bonus ratio
@@ -634,7 +635,7 @@ public abstract class AbstractMode : MonoBehaviour
 				tryingMore++;
 				child = sp_bubble.Root.transform.GetChild(UnityEngine.Random.Range(0, sp_bubble.Count));
 			}
-			while (!child.gameObject.activeSelf && (child.GetComponent<Bubble>().inflating && tryingMore <= 100));
+			while ((!child.gameObject.activeSelf || child.GetComponent<Bubble>().inflating) && tryingMore <= 100);
 			Bubble b = child.GetComponent<Bubble>();
 			b.inflating = true;
 			// The next inflating bubble is due 2 to 8 s later, since float Range includes both
@@ -690,7 +691,7 @@ public abstract class AbstractMode : MonoBehaviour
 		{
 			if (sp_bubble.Count < 100)
 			{
-				StartCoroutine( SpawningBubble(UnityEngine.Random.Range(10,21)));
+				StartCoroutine( spawn_routine = SpawningBubble(UnityEngine.Random.Range(10,21)));
 			}
 			else
 			{

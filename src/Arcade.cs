@@ -119,7 +119,7 @@ public class Arcade : AbstractMode
         maxY = Line.transform.position.y;
         _fullTime = 0;
 
-        StartCoroutine(SpawningBubble(35));
+        StartCoroutine(spawn_routine = SpawningBubble(35));
         FeatureChecker.DesactivateAll();
         FeatureChecker.ActivateArcade();
         // Reset before the first delay is drawn, so the first draw uses maxTime[0].

@@ -37,7 +37,7 @@ public class BBAfro : AbstractBonusMalus {
 		float _y = -350f;
 		var worldPos = Camera.main.ViewportToWorldPoint(new Vector3(1f, 1f, Camera.main.nearClipPlane));
 		//converting world position to game holder local position
-		worldPos = transform.parent.InverseTransformVector(worldPos);
+		worldPos = transform.parent.InverseTransformPoint(worldPos);
 		_y = worldPos.y;
 		transform.localPosition = new Vector2(Random.Range(-205f,205f),Random.Range(-330f,260f));
 		

@@ -109,11 +109,16 @@ public class Bubble : Spawnable
             {
                 return;
             }
-            _inflating = value;
-            inflating_routine = InflateBubble();
-            StartCoroutine(inflating_routine);
+            // A running inflation is stopped first, so only one routine grows the bubble.
             if(_inflating)
             {
+                StopCoroutine(inflating_routine);
+            }
+            _inflating = value;
+            if(_inflating)
+            {
+                inflating_routine = InflateBubble();
+                StartCoroutine(inflating_routine);
                 SoundEventManager.I.PlayMulti(AudioCollection.I.bubble_inflating,0);
             }
         }
@@ -236,10 +241,10 @@ public class Bubble : Spawnable
         float _top = -350;
         if (fromUp)
         {
-            // The top-right viewport corner, turned into a parent-local offset; the bubble spawns
+            // The top-right viewport corner, turned into a parent-local point; the bubble spawns
             // 50 units above it.
             Vector3 temp = Camera.main.ViewportToWorldPoint(new Vector3(1, 1, Camera.main.nearClipPlane));
-            temp = transform.parent.InverseTransformVector(temp);
+            temp = transform.parent.InverseTransformPoint(temp);
             _top = temp.y + 50;
         }
 

@@ -81,9 +81,9 @@ public class CameraScroller : MonoBehaviour
         _from = transform.localPosition;
         _to = pos;
         _distance = Vector2.Distance(_from, _to);
-        // _factor rises by _delta per second, so the move takes speed/distance seconds. With speed
-        // 10 and distance 5, that is 2 s.
-        _delta = _distance / speed;
+        // _factor rises by _delta per second, so the move takes distance/speed seconds. With speed
+        // 10 and distance 5, that is 0.5 s.
+        _delta = speed / _distance;
         // Moves of 0.3 units or less never animate.
         if(_distance > 0.3f)
             _animating = true;
@@ -119,7 +119,7 @@ public class CameraScroller : MonoBehaviour
         {
             _factorLerp += Time.deltaTime;
 
-            Camera.main.orthographicSize = Mathf.Lerp(_fromLerp, _toLerp, cameraCurve.Evaluate(_factor));
+            Camera.main.orthographicSize = Mathf.Lerp(_fromLerp, _toLerp, cameraCurve.Evaluate(_factorLerp));
 
             if (_factorLerp >= 1)
             {

@@ -197,7 +197,7 @@ public class Classic : AbstractMode {
 			check_medicine = false;
 		}
 
-		StartCoroutine(SpawningBubble(35));
+		StartCoroutine(spawn_routine = SpawningBubble(35));
 	}
 
 	void InstantiateTrophy()
@@ -592,6 +592,8 @@ public class Classic : AbstractMode {
 							keeper++;
 						} while (keeper <= 500);
 					}
+					// No unfrozen living bubble was found, so nothing more freezes this tick.
+					if (_toIce == null || _toIce.frozen || _toIce.dead) break;
 					
 					_toIce.frozen = true;
 					iced.Add(_toIce);
@@ -695,7 +697,7 @@ public class Classic : AbstractMode {
 		GetComponent<TutoScript>().ShowTuto(3);
 		first_tuto = false;
 		// Ending the tutorial spawns 10 more bubbles.
-		StartCoroutine(SpawningBubble(10));
+		StartCoroutine(spawn_routine = SpawningBubble(10));
 	}
 
 	protected override void CheckBlockingSituation()

@@ -44,6 +44,12 @@ public class HomeScript : MonoBehaviour {
 		UpdateGPGS();
 	}
 	
+	void OnDestroy () {
+		CollectionEventManager.eventGameServices_onSignInSucceeded -= UpdateGPGS;
+		CollectionEventManager.eventGameServices_onSignInCanceled  -= UpdateGPGS;
+		CollectionEventManager.eventGameServices_onSignInFailed    -= UpdateGPGS;
+	}
+	
 	
 	/// <summary>
 	/// Toggles the game-service session, and analytics records which direction was taken.

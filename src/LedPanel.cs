@@ -197,12 +197,12 @@ public class LedPanel : MonoBehaviour {
 		public bool ApplyPattern(LedPanel lp)
 		{
 			bool toRemove = true;
-			// C# % keeps the sign, so negative results are handled next. For example, with width
-			// 10 and dir_x -1, a result below 0 becomes 9.
+			// C# % keeps the sign, so negative results wrap next. For example, with width 10, -1
+			// becomes 9 and a trailing copy's -5 becomes 5.
 			int p_x = (last_x + pattern.dir_x) % lp.width;
 			int p_y = (last_y + pattern.dir_y) % lp.height;
-			if (p_x < 0) p_x = lp.width + pattern.dir_x;
-			if (p_y < 0) p_y = lp.height + pattern.dir_y;
+			if (p_x < 0) p_x += lp.width;
+			if (p_y < 0) p_y += lp.height;
 			
 			int y = 0;
 			int x = 0;

@@ -430,12 +430,14 @@ public class LevelManager : MonoBehaviour
 
     /// <summary>
     /// Binary search on a pool sorted ascending. Near the target it walks up from idB, then down
-    /// from idA, skipping any instance already in Levels so no level repeats.
+    /// from idA, skipping any instance already in Levels so no level repeats until the pool is
+    /// used up; then the level at idB repeats.
     /// </summary>
     Level Pick(List<Level> levels, int diff, int idA, int idB)
     {
         if (idA >= idB - 1)
         {
+            Level nearest = levels[idB];
             // Level does not override Equals, so Contains matches the same instance only.
             while (idB != levels.Count && Levels.Contains(levels[idB]))
                 idB++;
@@ -446,6 +448,7 @@ public class LevelManager : MonoBehaviour
                 idA--;
             if (idA >= 0)
                 return levels[idA];
+            return nearest;
         }
 
         int mid = (idA + idB) / 2;

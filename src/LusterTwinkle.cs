@@ -23,6 +23,7 @@ public class LusterTwinkle : MonoBehaviour {
 	private void OnEnable(){
 		t = transform;
 		twinkle = false;
+		_factor = 0f;
 		next_twinkle = UnityEngine.Random.Range(minT,maxT);
 		t.localScale = small;
 	}

@@ -86,6 +86,9 @@ public class SpotlightScript : MonoBehaviour
 
     public void ShowHomeLight()
     {
+        // Update's swing stops while MoveIn turns the light, which starts it again at the end.
+        _playing = false;
+
         _factor = Random.Range(0f, 1f);
         _dir = Random.Range(1, 7) % 2 == 0 ? 1 : -1;
 

@@ -99,9 +99,9 @@ public class TicketManager : MonoBehaviour
 
     void SetNotif()
     {
-        // The reminder falls 2 minutes per missing ticket after the last refill; 3 missing gives 6
-        // minutes.
-        var date = LastTicketRequest.f.val.AddMinutes(2 * (max - ticketCount.f.val));
+        // The reminder falls one interval per missing ticket after the last refill; with 600 s,
+        // 3 missing give 30 minutes.
+        var date = LastTicketRequest.f.val.AddSeconds(interval_in_seconds * (max - ticketCount.f.val));
         LocalNotif.I.addNotif(new NotifParams(date, TextManager.translate["res_notif_tickets"], "Notif/Tickets"));
     }
 }

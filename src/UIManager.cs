@@ -364,6 +364,7 @@ public class UIManager : MonoBehaviour {
         I.HomeUI.SetActive(false);
         I.WinUI.SetActive(false);
         I.LostUI.SetActive(false);
+        I.ChallengeLostUI.SetActive(false);
         I.ArcadeLostUI.SetActive(false);
         I.BonusUI.SetActive(false);
         I.GameUI.SetActive(true);

@@ -46,7 +46,7 @@ public class ArcadeTests
 	public void DiscoTime_DroppedInPlayPartiesWhileTheDiscoIsOnScreenThenBackToNormal()
 	{
 		// play until a Disco drops (this seed brings one); Zap and Afro come first
-		var scene = StartArcade(6);
+		var scene = StartArcade(17);
 		var dropped = new HashSet<Enums.eBonus>();
 		for (int i = 0; i < 400 && !Object.FindObjectOfType<Disco>(); i++)
 		{

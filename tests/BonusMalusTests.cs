@@ -115,8 +115,15 @@ public class BonusMalusTests
 		Play.Run(scene, "wait 10\n");
 		Assert.True(Board.Bubbles().Count(b => b.frozen) > first);
 		int warm = Globals.I.warmup.val;
-		var beside = Board.Settled().Where(x => !x.dead && !x.frozen && Board.Group(x).Count >= 3)
-			.First(x => Board.Group(x).Any(m => m.colliding.Any(c => c != null && c.GetComponent<Bubble>() && c.GetComponent<Bubble>().frozen)));
+		// a group beside a frozen bubble, once one has formed
+		Bubble beside = null;
+		for (int i = 0; i < 10; i++)
+		{
+			beside = Board.Settled().Where(x => !x.dead && !x.frozen && Board.Group(x).Count >= 3)
+				.FirstOrDefault(x => Board.Group(x).Any(m => m.colliding.Any(c => c != null && c.GetComponent<Bubble>() && c.GetComponent<Bubble>().frozen)));
+			if (beside != null) break;
+			Play.Run(scene, "wait 1\n");
+		}
 		Board.Tap(scene, beside);
 		Assert.True(Globals.I.warmup.val > warm);
 	}

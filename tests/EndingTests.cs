@@ -52,6 +52,17 @@ public class EndingTests
 	}
 
 	[Fact]
+	public void PachinkoStage_TheCameraMoveLastsItsDistanceOverTheSpeed()
+	{
+		var scene = Play.Load();
+		scene.camera.GetComponent<CameraScroller>().speed = 20f;
+		Board.MeetFirstGoal(scene);
+		for (int i = 0; i < 200 && scene.camera.transform.position.y >= 0f; i++) Play.Run(scene, "wait 0.05\n");
+		Play.Run(scene, "wait 0.55\n");
+		Assert.Equal(-10.04f, scene.camera.transform.position.y, 2);
+	}
+
+	[Fact]
 	public void Prizes_ATicketPrizeIsCappedAtTheMaximumAndOthersCountAPowerUp()
 	{
 		var scene = Play.Load();
@@ -132,6 +143,11 @@ public class EndingTests
 		Play.Run(scene, "press Yes\n");
 		Assert.True(scene.ui.LostUI.activeSelf);
 		Assert.False(GameScript.Playing);
+
+		// the challenge's loss panel doesn't come back with the arcade end screen
+		Play.Run(scene, "press Mode\nwait 1\npress Arcade\nwait 2\npress OK\n");
+		Assert.True(GameScript.Playing);
+		Assert.False(scene.ui.ChallengeLostUI.activeSelf);
 	}
 
 	[Fact]

@@ -99,7 +99,7 @@ public class MenuTests
 		var said = Said.During(() => tickets.Spend(2));
 		Assert.Contains("[notifications]", said);
 		var reminder = LocalNotif.I.scheduled.Last();
-		Assert.Equal(Globals.I.LastTicket.val.AddMinutes(4), reminder.date);
+		Assert.Equal(Globals.I.LastTicket.val.AddSeconds(2 * 600), reminder.date);
 		Assert.True((DateTime.Now - Globals.I.LastTicket.val).TotalSeconds < 5);
 		Play.Run(scene, "wait 1\n");
 		Assert.Matches(@"^(09:5\d|10:00)$", scene.ui.TicketUI.GetComponentsInChildren<TicketLabel>().First(l => l.timer).GetComponent<Text>().text);

@@ -53,7 +53,7 @@ namespace UnityEngine
 		}
 
 		public void Rotate(Vector3 axis, float angle) { m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis); }
-		public Vector3 InverseTransformVector(Vector3 v) { return Divide(v, lossyScale); }
+		public Vector3 InverseTransformPoint(Vector3 p) { return Divide(p - position, lossyScale); }
 
 		static Vector3 Divide(Vector3 a, Vector3 b)
 		{
