@@ -213,10 +213,10 @@ public class Scene
 
 		// achievement counters: the game's observers and the service's definitions
 		var ach = Add<AchievmentPlayerPref>(New("Achievements", null));
-		ach.observers = new List<AchievmentPlayerPref.A>();
-		ach.observersArrayInt = new List<AchievmentPlayerPref.B>();
-		ach.observersArray2DInt = new List<AchievmentPlayerPref.C>();
-		ach.observersBool = new List<AchievmentPlayerPref.D>();
+		ach.observers = new List<AchievmentPlayerPref.ObservableInt>();
+		ach.observersArrayInt = new List<AchievmentPlayerPref.ObservableArrayInt>();
+		ach.observersArray2DInt = new List<AchievmentPlayerPref.ObservableArray2DInt>();
+		ach.observersBool = new List<AchievmentPlayerPref.ObservableBool>();
 		var goals = new (string name, int goal, bool incremental)[] {
 			("poppedBubble", 1000, true), ("moregames", 1, false), ("newsletter", 1, false), ("share", 1, false),
 			("social", 1, false), ("healer", 50, true), ("warmup", 20, true), ("dancingFinger", 1, false),
@@ -227,7 +227,7 @@ public class Scene
 		foreach (var a in goals)
 		{
 			typeof(Globals).GetField(a.name).SetValue(globals, Int(a.name));
-			ach.observers.Add(new AchievmentPlayerPref.A {
+			ach.observers.Add(new AchievmentPlayerPref.ObservableInt {
 				achievment = "ach_" + a.name, incremental = a.incremental, maximum = a.goal,
 				preference = Field<ScriptFieldIntObservable>(globals, a.name) });
 			PluginScript.Instance.GetAchievment("ach_" + a.name).maximum = a.goal;

@@ -46,14 +46,14 @@ public class AchievmentPlayerPref : MonoBehaviour {
 
         public void onchange(int v){
             // Integer division, and step must not be 0. Example: step 10 and v 25 give 2.
-            var _x = v/step;
+            var progress = v/step;
             if (debug && AchievmentPlayerPref.shared.debug) 
-                Debug.Log(achievment+" nouvelle valeur : "+_x);
+                Debug.Log(achievment+" nouvelle valeur : "+progress);
             // Non-incremental entries unlock once progress reaches maximum. Lower values do
             // nothing.
-            if(_x >= maximum && !incremental){
+            if(progress >= maximum && !incremental){
                 if (debug && AchievmentPlayerPref.shared.debug)
-                    Debug.Log("SCHEDULE : Envoie de l'achievment non incrémental : " + achievment + " => " + _x);
+                    Debug.Log("SCHEDULE : Envoie de l'achievment non incrémental : " + achievment + " => " + progress);
 
                 // onComplete fires once and is then cleared, so later changes don't repeat it.
                 if (onComplete != null) {
@@ -65,17 +65,17 @@ public class AchievmentPlayerPref : MonoBehaviour {
                 AchievmentPlayerPref.shared.unSchedule(exTask);
 				exTask = () => {
                     if (debug && AchievmentPlayerPref.shared.debug)
-                        Debug.Log("Envoie de l'achievment non incrémental : " +achievment + " => "+_x);
+                        Debug.Log("Envoie de l'achievment non incrémental : " +achievment + " => "+progress);
                     PluginScript.Instance.submitAchievement(achievment);
 				};
 				AchievmentPlayerPref.shared.schedule(exTask);
             }else if(incremental){
-				if (_x >= maximum && onComplete != null) {
+				if (progress >= maximum && onComplete != null) {
                     onComplete();
                     onComplete = null;
                 }
                 if (debug && AchievmentPlayerPref.shared.debug)
-                    Debug.Log("on veut probablement envoyer un achievment : "+this.achievment +" => "+_x);
+                    Debug.Log("on veut probablement envoyer un achievment : "+this.achievment +" => "+progress);
 				AchievmentPlayerPref.shared.unSchedule(exTask);
 				exTask = () => {
 					// Runs only if the sync supplied a count for this achievement. It sends the
@@ -84,12 +84,12 @@ public class AchievmentPlayerPref : MonoBehaviour {
 					// 10.
 					if(CollectionEventManager.achievments_step.ContainsKey(achievment)){
                         if (debug && AchievmentPlayerPref.shared.debug)
-                            Debug.Log("on teste un achievment : "+this.achievment +" => "+_x+" (synchronised value : "+CollectionEventManager.achievments_step[achievment]+" max="+maximum+") ");
-                        if (CollectionEventManager.achievments_step[achievment] < Mathf.Min(maximum, _x)){
+                            Debug.Log("on teste un achievment : "+this.achievment +" => "+progress+" (synchronised value : "+CollectionEventManager.achievments_step[achievment]+" max="+maximum+") ");
+                        if (CollectionEventManager.achievments_step[achievment] < Mathf.Min(maximum, progress)){
                             if (debug && AchievmentPlayerPref.shared.debug)
-                                Debug.Log("on envoie un achievment : "+this.achievment +" => "+_x+" (synchronised value : "+CollectionEventManager.achievments_step[achievment]+" max="+maximum+") ");
-							PluginScript.Instance.submitAchievementIncrement(achievment, Mathf.Max(0, Mathf.Min(maximum, _x) - CollectionEventManager.achievments_step[achievment]));
-							CollectionEventManager.achievments_step[achievment] = Mathf.Min(maximum, _x);
+                                Debug.Log("on envoie un achievment : "+this.achievment +" => "+progress+" (synchronised value : "+CollectionEventManager.achievments_step[achievment]+" max="+maximum+") ");
+							PluginScript.Instance.submitAchievementIncrement(achievment, Mathf.Max(0, Mathf.Min(maximum, progress) - CollectionEventManager.achievments_step[achievment]));
+							CollectionEventManager.achievments_step[achievment] = Mathf.Min(maximum, progress);
 						}
 					}
 				};
@@ -98,14 +98,14 @@ public class AchievmentPlayerPref : MonoBehaviour {
         }
     }
     [Serializable]
-    public class A : ObservableRoot{
+    public class ObservableInt : ObservableRoot{
         public ScriptFieldIntObservable preference;
         public override int getval(){
             return preference.f.Get();
         }
     }
     [Serializable]
-    public class B : ObservableRoot{
+    public class ObservableArrayInt : ObservableRoot{
         public ScriptFieldPlayerPreferenceArrayInt preference;
         public int index;
         /// <summary>
@@ -122,7 +122,7 @@ public class AchievmentPlayerPref : MonoBehaviour {
         }
     }
     [Serializable]
-    public class C : ObservableRoot{
+    public class ObservableArray2DInt : ObservableRoot{
         public ScriptFieldPlayerPreferenceArray2DInt preference;
         public int index1;
         public int index2;
@@ -140,7 +140,7 @@ public class AchievmentPlayerPref : MonoBehaviour {
         }
     }
     [Serializable]
-    public class D : ObservableRoot{
+    public class ObservableBool : ObservableRoot{
         public ScriptFieldPlayerPreferenceBool preference;
         public override int getval(){
             // True counts as 1, so a maximum of 1 unlocks on true.
@@ -151,10 +151,10 @@ public class AchievmentPlayerPref : MonoBehaviour {
         }
     }
 
-	public List<A> observers;
-    public List< B > observersArrayInt;
-    public List< C > observersArray2DInt;
-    public List< D > observersBool;
+	public List<ObservableInt> observers;
+    public List< ObservableArrayInt > observersArrayInt;
+    public List< ObservableArray2DInt > observersArray2DInt;
+    public List< ObservableBool > observersBool;
 
     public System.Collections.Generic.IEnumerable<ObservableRoot> observables(){
         foreach(var o in observers){
