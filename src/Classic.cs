@@ -677,7 +677,7 @@ public class Classic : AbstractMode {
 		// Creates a medicine if none exists, so this step can always go on.
 		if (m == null) { BonusFactory.Create(Enums.eBonus.Med); gotMed = true; m = FindObjectOfType<Medicine>(); }
 
-        m.o = true;
+        m.outlined = true;
 		check_bubble = false;
 		check_medicine = true;
 

@@ -9,7 +9,7 @@ public class Medicine : AbstractBonusMalus {
 	/// <summary>
 	/// Shows the outline, as the tutorial's medicine step does.
 	/// </summary>
-	public bool o {
+	public bool outlined {
 		set { outline.SetActive(value); }
 	}
 
