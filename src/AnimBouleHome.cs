@@ -58,37 +58,37 @@ public class AnimBouleHome : MonoBehaviour {
 		// Advancing 2 per second means each up or down run lasts half a second.
 		_factor += Time.deltaTime*2f;
 		
-		float _a;
-		float _b;
-		float _c;
+		float bouleSpan;
+		float cordSpan;
+		float cordYSpan;
 		
-		float _d;
-		float _e;
-		float _f;
+		float bouleY;
+		float cordHeight;
+		float cordY;
 		
 		if(_down){
-			_a = _toBoule-_fromBoule;
-			_d = _fromBoule + _a * curve.Evaluate(_factor);
+			bouleSpan = _toBoule-_fromBoule;
+			bouleY = _fromBoule + bouleSpan * curve.Evaluate(_factor);
 			
-			_b = _toCord-_fromCord;
-			_e = _fromCord + _b * curve.Evaluate(_factor);
+			cordSpan = _toCord-_fromCord;
+			cordHeight = _fromCord + cordSpan * curve.Evaluate(_factor);
 			
-			_c = _toYCord-_fromYCord;
-			_f = _fromYCord + _c * curve.Evaluate(_factor);
+			cordYSpan = _toYCord-_fromYCord;
+			cordY = _fromYCord + cordYSpan * curve.Evaluate(_factor);
 			
 			// Boule scale grows at 5 per second, so it reaches full size after 0.2 s; Lerp clamps
 			// anything past 1.
 			_factorSpeed += Time.deltaTime*5f;
 		}else{
 			
-			_a = _toBoule-_fromBoule;
-			_d = _fromBoule + _a * curve.Evaluate(1f-_factor);
+			bouleSpan = _toBoule-_fromBoule;
+			bouleY = _fromBoule + bouleSpan * curve.Evaluate(1f-_factor);
 			
-			_b = _toCord-_fromCord;
-			_e = _fromCord + _b * curve.Evaluate(1f-_factor);
+			cordSpan = _toCord-_fromCord;
+			cordHeight = _fromCord + cordSpan * curve.Evaluate(1f-_factor);
 			
-			_c = _toYCord-_fromYCord;
-			_f = _fromYCord + _c * curve.Evaluate(1f-_factor);
+			cordYSpan = _toYCord-_fromYCord;
+			cordY = _fromYCord + cordYSpan * curve.Evaluate(1f-_factor);
 			
 			// Going up, the curves run backward and the boule keeps full size until the last
 			// fifth, then shrinks over 0.2 s.
@@ -99,9 +99,9 @@ public class AnimBouleHome : MonoBehaviour {
 		
 		boule.localScale = Vector3.Lerp(_small,Vector3.one,_factorSpeed);
 		
-		boule.anchoredPosition = new Vector2(0f,_d);
-		cord.sizeDelta = new Vector2(73.2f,_e);
-		cord.anchoredPosition = new Vector2(0f,_f);
+		boule.anchoredPosition = new Vector2(0f,bouleY);
+		cord.sizeDelta = new Vector2(73.2f,cordHeight);
+		cord.anchoredPosition = new Vector2(0f,cordY);
 		
 		if(_factor >= 1f){
 			_anim = false;
