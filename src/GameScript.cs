@@ -6,7 +6,7 @@ using Enums;
 public class GameScript : MonoBehaviour
 {
 	private static GameScript _i 	= null;
-	private int _r;
+	private int _retryFromLost;
 
 	public GameObject	StarPrefab;
     public GameObject   spawnroot;
@@ -49,8 +49,8 @@ public class GameScript : MonoBehaviour
 	}
 	public static int retryFromLost
 	{
-		get{ return I._r;}
-		set{ I._r = value;}
+		get{ return I._retryFromLost;}
+		set{ I._retryFromLost = value;}
 	}
 	public static CommonAnalytics.LevelIdentifier Tracking
 	{

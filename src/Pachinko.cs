@@ -20,15 +20,15 @@ public class Pachinko : MonoBehaviour
 
     List<GameObject> collided;
 
-    float _c = 0;
+    float _fill = 0;
 
-    float c
+    float fill
     {
-        get { return _c; }
+        get { return _fill; }
         set
         {
-            _c = value;
-            Touched.value = _c;
+            _fill = value;
+            Touched.value = _fill;
         }
     }
 
@@ -118,7 +118,7 @@ public class Pachinko : MonoBehaviour
         bonus = _poolBonus[Random.Range(0, 100)];
 
         Gaugefiller.sprite = gaugeColor[Random.Range(0, gaugeColor.Length)];
-        c = 0;
+        fill = 0;
 
         collided = new List<GameObject>();
     }
@@ -167,14 +167,14 @@ public class Pachinko : MonoBehaviour
             col.gameObject.GetComponent<Bubble>().ResetCountdownToDie(0.5f);
         }
 
-        c += 0.025f;
+        fill += 0.025f;
 
         SoundEventManager.I.PlayMulti(AudioCollection.I.sfx_pachinko[Random.Range(0, AudioCollection.I.sfx_pachinko.Length)]);
     }
 
     public void AddBonus()
     {
-        // Reads the slider, not c; None pays nothing, and Ticket gives 2, capped at max by Give.
+        // Reads the slider, not fill; None pays nothing, and Ticket gives 2, capped at max by Give.
         if (Touched.value >= 1)
         {
             switch (bonus)

@@ -77,7 +77,7 @@ public class PatternManager : MonoBehaviour {
 		// An unknown name throws KeyNotFoundException.
 		I[s].SetMaterial(m1, m2);
 		// timer becomes the length of the MoveLed sweep, in seconds.
-		I._t = I[s].timer;
+		I._sweepTime = I[s].timer;
 	}	
 	
 	private sLedPattern this[string s] {
@@ -91,7 +91,7 @@ public class PatternManager : MonoBehaviour {
 	
 	IEnumerator routine;
 	
-	private float _t;
+	private float _sweepTime;
 	
 	public void PlayPachinko()
 	{
@@ -172,8 +172,8 @@ public class PatternManager : MonoBehaviour {
 			// In Arcade mode, time only advances while the game is playing, so the sweep pauses
 			// with the game.
 			if (GameScript.Mode.GetType().Equals(typeof(Arcade))) {
-				if (GameScript.Playing) _factor += Time.deltaTime / _t;
-			} else _factor += Time.deltaTime / _t;
+				if (GameScript.Playing) _factor += Time.deltaTime / _sweepTime;
+			} else _factor += Time.deltaTime / _sweepTime;
 			
 			float x = 1280 * _factor;
 			rt_mask1.offsetMax = new Vector2(rt_mask1.offsetMax.x, -x);

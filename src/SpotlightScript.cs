@@ -35,7 +35,7 @@ public class SpotlightScript : MonoBehaviour
     private float _factor;
 
     private float _minR, _maxR;
-    private float _s;
+    private float _speed;
     private int _dir;
 
     private IEnumerator _routine;
@@ -53,7 +53,7 @@ public class SpotlightScript : MonoBehaviour
         // in 0..100.
         _minR = Random.Range(minRot, maxRot - (maxRot-minRot)/2f);
         _maxR = maxRot;
-        _s = Random.Range(minSpeed, maxSpeed);
+        _speed = Random.Range(minSpeed, maxSpeed);
         sp.enabled = true;
         sp.color = RedLight;
 
@@ -79,7 +79,7 @@ public class SpotlightScript : MonoBehaviour
         // The upper bound is kept at least 100 degrees above _minR, capped at maxRot. If _minR +
         // 100 exceeds maxRot, _maxR is exactly maxRot.
         _maxR = Random.Range(Mathf.Min(_minR + 100f, maxRot), maxRot);
-        _s = Random.Range(minSpeed, maxSpeed);
+        _speed = Random.Range(minSpeed, maxSpeed);
         sp.enabled = true;
         sp.color = possibleColors[Random.Range(0, possibleColors.Length)];
     }
@@ -94,7 +94,7 @@ public class SpotlightScript : MonoBehaviour
 
         _minR = Random.Range(minRot, maxRot - (maxRot-minRot)/2f);
         _maxR = Random.Range(Mathf.Min(_minR + 100f, maxRot), maxRot);
-        _s = Random.Range(0.4f, 0.8f);
+        _speed = Random.Range(0.4f, 0.8f);
         sp.enabled = true;
         sp.color = possibleColors[Random.Range(0, possibleColors.Length)];
 
@@ -123,7 +123,7 @@ public class SpotlightScript : MonoBehaviour
       
         // _factor swings between 0 and 1 and may overshoot by one frame before reversing.
         // Mathf.Lerp clamps t, so the angle stays within [_minR, _maxR].
-        _factor += Time.deltaTime * _s * _dir;
+        _factor += Time.deltaTime * _speed * _dir;
         
         
         float z = Mathf.Lerp(_minR, _maxR, _factor);
@@ -145,10 +145,11 @@ public class SpotlightScript : MonoBehaviour
     IEnumerator PlayOnce()
     {
         _factor = 0f;
-        // _s is progress per second, so the sweep lasts 1/_s seconds. A value of 0.5 gives 2 s.
+        // _speed is progress per second, so the sweep lasts 1/_speed seconds. A value of 0.5 gives
+        // 2 s.
         while (_factor < 1f)
         {
-            _factor += Time.deltaTime * _s;
+            _factor += Time.deltaTime * _speed;
 
             float z = Mathf.Lerp(_minR, _maxR, _factor);
 
@@ -164,7 +165,7 @@ public class SpotlightScript : MonoBehaviour
         _factor = 0f;
         while (_factor < 1f)
         {
-            _factor += Time.deltaTime * _s;
+            _factor += Time.deltaTime * _speed;
 
             float z = Mathf.Lerp(OutRot, _minR, _factor);
 
@@ -189,7 +190,7 @@ public class SpotlightScript : MonoBehaviour
 
         while (_factor < 1f)
         {
-            // The exit takes about a third of a second, whatever _s is.
+            // The exit takes about a third of a second, whatever _speed is.
             _factor += Time.deltaTime * 3f;
 
             float z = Mathf.Lerp(_startZ, OutRot, _factor);
