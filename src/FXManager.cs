@@ -32,57 +32,54 @@ public class FXManager : MonoBehaviour {
 	}}
 	
 	public static void Disappearance(Transform wp){
-		GameObject _dis = (GameObject)Instantiate(I.sfx_disappearance);
-		_dis.transform.SetParent(fx);
+		GameObject effect = Instantiate(I.sfx_disappearance);
+		effect.transform.SetParent(fx);
 		// SetParent keeps the world transform, so local scale is reset to one afterwards to take
 		// on the holder's scale.
-		_dis.transform.localScale = Vector3.one;
+		effect.transform.localScale = Vector3.one;
 		
-		Vector3 _pos = wp.position;
-		_dis.transform.position = _pos;
+		effect.transform.position = wp.position;
 		
 		// Only the root object's layer changes; child objects keep their own.
-		_dis.layer = LayerMask.NameToLayer("Particles");
+		effect.layer = LayerMask.NameToLayer("Particles");
 	}
 	
-	public static void MostColor(Enums.eBBColor _c){
-		GameObject _dis = (GameObject)Instantiate(I.sfx_most_color);
-		_dis.transform.SetParent(fx);
-		_dis.transform.localScale = Vector3.one;
+	public static void MostColor(Enums.eBBColor color){
+		GameObject effect = Instantiate(I.sfx_most_color);
+		effect.transform.SetParent(fx);
+		effect.transform.localScale = Vector3.one;
 		
 		// Placed at a fixed spot 120 units above the holder's origin, not at any bubble.
-		_dis.transform.localPosition = new Vector3(0f,120f,0f);
-		_dis.layer = LayerMask.NameToLayer("Particles");
+		effect.transform.localPosition = new Vector3(0f,120f,0f);
+		effect.layer = LayerMask.NameToLayer("Particles");
 		
-		ParticleSystem[] c = _dis.GetComponentsInChildren<ParticleSystem>();
+		ParticleSystem[] particles = effect.GetComponentsInChildren<ParticleSystem>();
 		
-		foreach(ParticleSystem _ds in c){
+		foreach(ParticleSystem particle in particles){
 			// Indexed by the enum value, so colors needs an entry for every eBBColor passed in.
-			_ds.startColor = I.colors[(int)_c];
+			particle.startColor = I.colors[(int)color];
 		}
 	}
 	
 	public static void ColorBomb(Transform wp){
-		GameObject _dis = (GameObject)Instantiate(I.sfx_color_bomb);
-		_dis.transform.SetParent(fx);
-		_dis.transform.localScale = Vector3.one;
+		GameObject effect = Instantiate(I.sfx_color_bomb);
+		effect.transform.SetParent(fx);
+		effect.transform.localScale = Vector3.one;
 		
-		Vector3 _pos = wp.position;
-		_dis.transform.position = _pos;
+		effect.transform.position = wp.position;
 		
-		_dis.layer = LayerMask.NameToLayer("Particles");
+		effect.layer = LayerMask.NameToLayer("Particles");
 	}
 	
 	public static void Healing(Transform wp){
-		GameObject _dis = (GameObject)Instantiate(I.sfx_Heal);
+		GameObject effect = Instantiate(I.sfx_Heal);
 		// Parented to the target itself, so the effect follows it and is destroyed with it.
-		_dis.transform.SetParent(wp);
+		effect.transform.SetParent(wp);
 		
-		_dis.transform.localScale = Vector3.one;
+		effect.transform.localScale = Vector3.one;
 		
-		Vector3 _pos = wp.position;
-		_dis.transform.position = _pos;
+		effect.transform.position = wp.position;
 		
-		_dis.layer = LayerMask.NameToLayer("Particles");
+		effect.layer = LayerMask.NameToLayer("Particles");
 	}
 }
