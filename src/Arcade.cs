@@ -15,10 +15,6 @@ public class Arcade : AbstractMode
     private int _minBubble = 5;
     private int _maxBubble = 8;
 
-    /// <summary>
-    /// Indexes maxTime and is kept in step with the cleared-bubble count by the deleted_bubbles
-    /// setter, so maxTime needs at least five entries.
-    /// </summary>
     private IEnumerator DiscoRoutine;
     private bool _dt;
     public bool DiscoTime
@@ -79,6 +75,10 @@ public class Arcade : AbstractMode
     private float _previousHeight = 0f;
 
     private float _maxSpawn;
+    /// <summary>
+    /// Indexes maxTime and is kept in step with the cleared-bubble count by the deleted_bubbles
+    /// setter, so maxTime needs at least five entries.
+    /// </summary>
     private int ind;
 
     private int _db;
@@ -156,7 +156,7 @@ public class Arcade : AbstractMode
 
         if (Input.GetMouseButtonDown(0))
         {
-            Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // A zero-length ray only returns the collider under the touched point.
             RaycastHit2D hit2D = Physics2D.Raycast(touchPos, Vector2.zero);
             if (hit2D.collider != null)
@@ -264,11 +264,11 @@ public class Arcade : AbstractMode
     {
         float ratioZapColor = 15;
         float ratioAfro = 10;
-        float ratioCross = 1;
+        float ratioMostColor = 1;
         float ratioDisco = 3;
         // The list holds 100 entries: Disco is 3 of 100, and it drops out during disco, which
         // leaves 97 entries with 71 None.
-        float ratioNone = (100 - ratioZapColor - ratioAfro - ratioCross - ratioDisco);
+        float ratioNone = (100 - ratioZapColor - ratioAfro - ratioMostColor - ratioDisco);
 
         List<Enums.eBonus> list = new List<Enums.eBonus>();
         for (int i = 0; i < ratioZapColor; ++i)
@@ -280,7 +280,7 @@ public class Arcade : AbstractMode
             for (int i = 0; i < ratioDisco; ++i)
                 list.Add(Enums.eBonus.Disco);
         }
-        for (int i = 0; i < ratioCross; ++i)
+        for (int i = 0; i < ratioMostColor; ++i)
             list.Add(Enums.eBonus.MostColorStays);
         for (int i = 0; i < ratioNone; ++i)
             list.Add(Enums.eBonus.None);
