@@ -255,13 +255,13 @@ public class Classic : AbstractMode {
 		{
 			// This is float division, so a comboMax of 0 gives NaN or Infinity instead of
 			// throwing.
-			advance = (float) combo / (float) comboMax;
+			advance = (float) combo / comboMax;
 			if (combo == comboMax) state = Enums.eGameState.Over;
 		}
 
 		if (goal == Enums.eGoal.ChainReaction)
 		{
-			advance = (float) chainCount / (float) chainMax;
+			advance = (float) chainCount / chainMax;
 			if (chainCount >= chainMax)
 			{
 				state = Enums.eGameState.Over;	
@@ -270,7 +270,7 @@ public class Classic : AbstractMode {
 
 		if (goal == Enums.eGoal.Trophy)
 		{
-			advance = (float) trophyCount / (float) trophyMax;
+			advance = (float) trophyCount / trophyMax;
 
 			if (_trophy != null)
 			{
@@ -664,7 +664,7 @@ public class Classic : AbstractMode {
 			}
 			else
 			{
-				res.ForEach(__b => __b.tagged = false);
+				res.ForEach(other => other.tagged = false);
 			}
 		}
 

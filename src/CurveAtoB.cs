@@ -97,7 +97,7 @@ public class CurveAtoB : MonoBehaviour {
 	private Vector2 GetFirstDerivative(float t){
 		Mathf.Clamp01(t);
 		float oneMinusT = 1f-t;
-		Vector2 from =(Vector2)transform.localPosition; 
+		Vector2 from =transform.localPosition; 
 		return 3f*oneMinusT*oneMinusT * (controlPoints[1] - controlPoints[0]) + 6f*oneMinusT * t * (controlPoints[2]-controlPoints[1])+
 			3f * t * t * (controlPoints[3]-controlPoints[2])-from;
 	}
