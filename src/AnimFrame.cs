@@ -11,15 +11,15 @@ public class AnimFrame : MonoBehaviour {
 	
 	private int c = 0;
 	
-	private Image _i;
+	private Image _image;
 	
 	private float _factor;
 	
-	private Image I{get{
-		if(_i == null){
-			_i = GetComponent<Image>();
+	private Image image{get{
+		if(_image == null){
+			_image = GetComponent<Image>();
 		}
-		return _i;
+		return _image;
 	}}
 	
 	private void Update(){
@@ -31,7 +31,7 @@ public class AnimFrame : MonoBehaviour {
 		if(_factor > rate){
 			c ++;
 			// c keeps counting and the modulo wraps it onto frames, which must not be empty.
-			I.sprite = frames[c%frames.Length];
+			image.sprite = frames[c%frames.Length];
 			_factor = 0f;
 		}
 	}

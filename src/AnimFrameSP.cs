@@ -10,15 +10,15 @@ public class AnimFrameSP : MonoBehaviour {
 	
 	private int c = 0;
 	
-	private SpriteRenderer _i;
+	private SpriteRenderer _spriteRenderer;
 	
 	private float _factor;
 	
-	private SpriteRenderer I{get{
-		if(_i == null){
-			_i = GetComponent<SpriteRenderer>();
+	private SpriteRenderer spriteRenderer{get{
+		if(_spriteRenderer == null){
+			_spriteRenderer = GetComponent<SpriteRenderer>();
 		}
-		return _i;
+		return _spriteRenderer;
 	}}
 	
 	private void Update(){
@@ -30,7 +30,7 @@ public class AnimFrameSP : MonoBehaviour {
 		if(_factor > rate){
 			c ++;
 			// c keeps counting and the modulo wraps it onto frames, which must not be empty.
-			I.sprite = frames[c%frames.Length];
+			spriteRenderer.sprite = frames[c%frames.Length];
 			_factor = 0f;
 		}
 	}

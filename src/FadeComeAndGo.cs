@@ -2,16 +2,16 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class FadeComeAndGo : MonoBehaviour {
-	private Image _i;
+	private Image _image;
 	public AnimationCurve curve;
 	public float speed;
 	private bool _anim = false;
 	private float _factor;
 	
-	private Image I{get{
-		if(_i == null)
-			_i = GetComponent<Image>();
-		return _i;
+	private Image image{get{
+		if(_image == null)
+			_image = GetComponent<Image>();
+		return _image;
 	}}
 	
 	private void OnEnable(){
@@ -32,7 +32,7 @@ public class FadeComeAndGo : MonoBehaviour {
 		
 		float alpha = curve.Evaluate(_factor);
 		
-		I.color = new Color(I.color.r,I.color.g,I.color.b,alpha);
+		image.color = new Color(image.color.r,image.color.g,image.color.b,alpha);
 		
 		// Disabling keeps _factor, so re-enabling resumes mid-cycle.
 		if(_factor >= 1f){
