@@ -106,8 +106,7 @@ public class HomeScript : MonoBehaviour {
 	
 	public void NewsLetter()
 	{
-		string pName = string.Empty;
-		pName = PluginScript.Instance.getPName();
+		string pName = PluginScript.Instance.getPName();
 		// Uses the last dot-separated part of the package name, so "com.a.game" gives "game". With
 		// no dot, LastIndexOf gives -1 and the whole name is used.
 		string uri = "http://m.studio.example/redir.aspx?quid=nl&os=Android&source=" + pName.Substring(pName.LastIndexOf(".") + 1);

@@ -284,11 +284,7 @@ public class LevelManager : MonoBehaviour
     /// </summary>
     int DifCombo(int i)
     {
-        int r = 0;
-
-        r = Mathf.FloorToInt((1 - Mathf.Exp(-i / 50f)) * 100);
-
-        return r;
+        return Mathf.FloorToInt((1 - Mathf.Exp(-i / 50f)) * 100);
     }
 
     /// <summary>
@@ -296,11 +292,7 @@ public class LevelManager : MonoBehaviour
     /// </summary>
     int DifTrophy(int i)
     {
-        int r = 0;
-
-        r = Mathf.FloorToInt((1 - Mathf.Exp(-i / 39f)) * 58) + 4;
-
-        return r;
+        return Mathf.FloorToInt((1 - Mathf.Exp(-i / 39f)) * 58) + 4;
     }
 
     /// <summary>
@@ -308,11 +300,7 @@ public class LevelManager : MonoBehaviour
     /// </summary>
     int DifChain(int i)
     {
-        int r = 0;
-
-        r = Mathf.RoundToInt((1 - Mathf.Exp(-i / 40f)) * 85) + 1;
-
-        return r;
+        return Mathf.RoundToInt((1 - Mathf.Exp(-i / 40f)) * 85) + 1;
     }
 
     void SetLevelList()
