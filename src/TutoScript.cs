@@ -61,11 +61,11 @@ public class TutoScript : MonoBehaviour
 
         if(image.gameObject.activeSelf){
             image.sprite           = steps[s].img;
-            var _s=image.rectTransform.sizeDelta.x;
+            var width=image.rectTransform.sizeDelta.x;
             // Keeps the sprite's aspect ratio at the image's current width, capped at the sprite's
             // pixel width and then at 350. Example: width 400 with a 200x100 sprite gives 200,
             // then min(200, 200) = 200.
-            layout_image.preferredHeight = Mathf.Min(_s*steps[s].img.rect.height / steps[s].img.rect.width, steps[s].img.rect.width); ;
+            layout_image.preferredHeight = Mathf.Min(width*steps[s].img.rect.height / steps[s].img.rect.width, steps[s].img.rect.width);
             layout_image.preferredHeight = Mathf.Min(layout_image.preferredHeight, 350);
         }
 
