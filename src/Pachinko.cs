@@ -79,8 +79,7 @@ public class Pachinko : MonoBehaviour
 
     /// <summary>
     /// 100 weighted entries make each count a percent chance: ZapColor 20, None 20, Ticket 15, Afro
-    /// 15, MoreTime 20, MostColorStays 10. The list must stay at 100 entries to match Range(0,
-    /// 100).
+    /// 15, MoreTime 20, MostColorStays 10.
     /// </summary>
     public void Reset()
     {
@@ -115,7 +114,7 @@ public class Pachinko : MonoBehaviour
             _poolBonus.Add(Enums.eBonus.MostColorStays);
         }
 
-        bonus = _poolBonus[Random.Range(0, 100)];
+        bonus = _poolBonus[Random.Range(0, _poolBonus.Count)];
 
         Gaugefiller.sprite = gaugeColor[Random.Range(0, gaugeColor.Length)];
         fill = 0;
