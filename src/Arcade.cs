@@ -16,17 +16,17 @@ public class Arcade : AbstractMode
     private int _maxBubble = 8;
 
     private IEnumerator DiscoRoutine;
-    private bool _dt;
+    private bool _discoTime;
     public bool DiscoTime
     {
-        get { return _dt; }
+        get { return _discoTime; }
         set
         {
-            _dt = value;
+            _discoTime = value;
             // Turning the phase on starts a new disco spawner each time it is set to true; turning
             // it off runs the full teardown even if the phase never started, and the null check
             // covers that case.
-            if (_dt)
+            if (_discoTime)
             {
                 DiscoRoutine = SpawingDiscoBubble();
                 StartCoroutine(DiscoRoutine);
@@ -81,19 +81,19 @@ public class Arcade : AbstractMode
     /// </summary>
     private int ind;
 
-    private int _db;
+    private int _deletedBubbles;
     private int deleted_bubbles
     {
-        get { return _db; }
+        get { return _deletedBubbles; }
         set
         {
-            _db = value;
+            _deletedBubbles = value;
             // Maps bubbles cleared to a delay band: for example, 45 cleared gives ind 2, so the
             // next wave waits between 2 seconds and maxTime[2].
-            if (_db < 12) ind = 0;
-            else if (_db < 30) ind = 1;
-            else if (_db < 60) ind = 2;
-            else if (_db < 100) ind = 3;
+            if (_deletedBubbles < 12) ind = 0;
+            else if (_deletedBubbles < 30) ind = 1;
+            else if (_deletedBubbles < 60) ind = 2;
+            else if (_deletedBubbles < 100) ind = 3;
             else ind = 4;
         }
     }

@@ -22,14 +22,14 @@ public class BBAfro : AbstractBonusMalus {
 	/// Swaps both sprites; the arrays are indexed by the enum value.
 	/// </summary>
 	private Enums.eBBColor color{get{
-			return _c;
+			return _color;
 		}set{
-			_c = value;
-			sp_Bubble.sprite = bubbleSprite[(int)_c];
-			sp_afro.sprite = afroSprite[(int)_c];
+			_color = value;
+			sp_Bubble.sprite = bubbleSprite[(int)_color];
+			sp_afro.sprite = afroSprite[(int)_color];
 		}}
 	
-	private Enums.eBBColor _c;
+	private Enums.eBBColor _color;
 	
 	public override void WakeMeUp(){
 		base.WakeMeUp();

@@ -24,11 +24,11 @@ public class BonusButton : MonoBehaviour,IPointerClickHandler {
 	/// <summary>
 	/// Setting the state updates all visuals at once.
 	/// </summary>
-	private Enums.ButtonState _s;
+	private Enums.ButtonState _state;
 	private Enums.ButtonState state{get{
-		return _s;
+		return _state;
 	}set{
-		_s = value;
+		_state = value;
 		switch(value){
 		case Enums.ButtonState.LOCKED:
 			btnNormal.enabled = true;

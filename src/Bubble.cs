@@ -27,45 +27,45 @@ public class Bubble : Spawnable
 
     public SpriteRenderer sp_body, sp_eyes;
 
-    private bool _d, _f, _p;
+    private bool _dead, _frozen, _painted;
 
     Spawner<Bubble> spawner;
 
     public bool dead
     {
-        get { return _d; }
+        get { return _dead; }
         set
         {
             // Clearing tagged lets a bubble that was dead, or revived, take part in a later group
             // search.
-            _d = value;
+            _dead = value;
             // bubble_sprites is indexed by the colour enum value, so it needs one entry per
             // eBBColor value.
-            sp_body.sprite = _d ? deadBody : bubble_sprites[(int)bbColor];
+            sp_body.sprite = _dead ? deadBody : bubble_sprites[(int)bbColor];
             tagged = false;
         }
     }
 
     public bool frozen
     {
-        get { return _f; }
+        get { return _frozen; }
         set
         {
-            _f = value;
-            FrozeGO.gameObject.SetActive(_f);
+            _frozen = value;
+            FrozeGO.gameObject.SetActive(_frozen);
 
-            if (_f) {
+            if (_frozen) {
                 SoundEventManager.I.PlayMulti(AudioCollection.I.malus_ice,0);
             }
         }
     }
 
     public bool painted {
-        get { return _p; }
+        get { return _painted; }
         set
         {
-            _p = value;
-            PaintedGO.SetActive(_p);
+            _painted = value;
+            PaintedGO.SetActive(_painted);
         }
     }
 

@@ -21,13 +21,13 @@ public class CameraScroller : MonoBehaviour
 
     public AnimationCurve cameraCurve;
     public float speed;
-    bool _a;
+    bool _anim;
     bool _animating
     {
-        get { return _a; }
+        get { return _anim; }
         set
         {
-            _a = value;
+            _anim = value;
         }
     }
 

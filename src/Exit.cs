@@ -3,17 +3,17 @@ using UnityEngine;
 public class Exit : MonoBehaviour {
 	public int score;
 
-	int _c;
+	int _count;
 	int count
 	{
 		get
 		{
-			return _c;
+			return _count;
 		}
 		set
 		{
-			_c = value;
-			countCollision.text = _c.ToString ();
+			_count = value;
+			countCollision.text = _count.ToString ();
 		}
 	}
 	public TextMesh countCollision;

@@ -8,14 +8,14 @@ public class FeedbackScript : MonoBehaviour {
 
 	Vector3 startPos, endPos;
 
-	CanvasGroup _c;
-	CanvasGroup c{
+	CanvasGroup _canvasGroup;
+	CanvasGroup canvasGroup{
 		get{
-			if (_c == null) {
-				_c = GetComponent<CanvasGroup> ();
+			if (_canvasGroup == null) {
+				_canvasGroup = GetComponent<CanvasGroup> ();
 			}
 
-			return _c;
+			return _canvasGroup;
 		}
 	}
 
@@ -43,7 +43,7 @@ public class FeedbackScript : MonoBehaviour {
 			return;
 		}
 
-		c.alpha = Mathf.Lerp (1, 0, life);
+		canvasGroup.alpha = Mathf.Lerp (1, 0, life);
 		transform.localPosition = Vector3.Lerp (startPos, endPos, life);
 	}
 }

@@ -13,38 +13,38 @@ public class LedPanel : MonoBehaviour {
 	public int height;
 	public int width;
 	
-	private Image[] _l;
+	private Image[] _leds;
 	private Image[] leds {
 		get
 		{
-			if (_l == null)
+			if (_leds == null)
 			{
 				// The first Image found, which is the panel's own when it has one, is dropped. The
 				// rest are the LEDs, read row by row.
-				Image[] p_l = GetComponentsInChildren<Image>();
-				_l = new Image[p_l.Length - 1];
-				for (int i = 1; i < p_l.Length; i++)
+				Image[] images = GetComponentsInChildren<Image>();
+				_leds = new Image[images.Length - 1];
+				for (int i = 1; i < images.Length; i++)
 				{
-					_l[i-1] = p_l[i];
+					_leds[i-1] = images[i];
 				}
 			}
-			return _l;
+			return _leds;
 		}
 	}
 	
-	private bool[] _s;
+	private bool[] _setted;
 	private bool[] setted {
 		get
 		{
-			if (_s == null)
+			if (_setted == null)
 			{
 				// One flag per LED, marking what was painted this step so everything else can be
 				// reset to base_color.
-				_s = new bool[leds.Length];
-				for (int i = 0; i < _s.Length; i++)
-					_s[i] = false;
+				_setted = new bool[leds.Length];
+				for (int i = 0; i < _setted.Length; i++)
+					_setted[i] = false;
 			}
-			return _s;
+			return _setted;
 		}
 	}
 	
@@ -71,15 +71,15 @@ public class LedPanel : MonoBehaviour {
 	
 	bool playing = false;
 	
-	private List<PlayedPattern>		_p;
+	private List<PlayedPattern>		_patterns;
 	private List<PlayedPattern> patterns {
 		get
 		{
-			if (_p == null)
+			if (_patterns == null)
 			{
-				_p = new List<PlayedPattern>();
+				_patterns = new List<PlayedPattern>();
 			}
-			return _p;
+			return _patterns;
 		}
 	}
 	public void Play(LedPattern _pattern, int count = 0)
