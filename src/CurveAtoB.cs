@@ -87,11 +87,11 @@ public class CurveAtoB : MonoBehaviour {
 	private Vector2 GetPoint(float t){
 		Mathf.Clamp01(t);
 		float oneMinusT = 1f-t;
-		float _1 = oneMinusT*oneMinusT;
-		float _2 = _1 *oneMinusT;
+		float oneMinusTSquared = oneMinusT*oneMinusT;
+		float oneMinusTCubed = oneMinusTSquared *oneMinusT;
 		// Cubic Bezier with weights (1-t)^3, 3(1-t)^2 t, 3(1-t) t^2 and t^3. At t = 0.5 these are
 		// 0.125, 0.375, 0.375, 0.125.
-		return _2 * controlPoints[0] + 3f * _1 * t *controlPoints[1] + 3*oneMinusT*t*t*controlPoints[2] + t*t*t*controlPoints[3];
+		return oneMinusTCubed * controlPoints[0] + 3f * oneMinusTSquared * t *controlPoints[1] + 3*oneMinusT*t*t*controlPoints[2] + t*t*t*controlPoints[3];
 	}
 	
 	private Vector2 GetFirstDerivative(float t){
@@ -104,8 +104,8 @@ public class CurveAtoB : MonoBehaviour {
 	
 	private float BezierLength(){
 		Vector2 P = GetPoint(0f);
-		Vector2 _P = GetPoint(0f);
-		float _t = 0f;
+		Vector2 previous = GetPoint(0f);
+		float length = 0f;
 
 		// Samples t = 0 to 0.9 in steps of 0.1 and sums the nine chords between neighbouring
 		// samples.
@@ -115,14 +115,14 @@ public class CurveAtoB : MonoBehaviour {
 			float dt = (float)i/10;
 			P = GetPoint(dt);
 			if (i>0) {
-				float xd = P.x-_P.x;
-				float yd = P.y-_P.y;
-				_t+=Mathf.Sqrt((xd*xd) + (yd*yd));
+				float xd = P.x-previous.x;
+				float yd = P.y-previous.y;
+				length+=Mathf.Sqrt((xd*xd) + (yd*yd));
 			}
-			_P = P;
+			previous = P;
 		}
 
-		return _t;
+		return length;
 	}
 	
 	private Vector2 GetVelocity(float t){

@@ -13,7 +13,7 @@ public class Spawner<T> where T: Spawnable {
     private int _last;
     private T[] _siblings;
     private GameObject _root;
-    private int i = 0;
+    private int _cloneCount = 0;
 
     public int Capacity { get { return _capacity; } }
     public int Count{ get { return _last; } }
@@ -22,11 +22,11 @@ public class Spawner<T> where T: Spawnable {
 
     public Spawner( int capacity, GameObject prefab )
     {
-        var c = GameObject.Find("Spawners");
-        if (!c) c = new GameObject("Spawners");
+        var holder = GameObject.Find("Spawners");
+        if (!holder) holder = new GameObject("Spawners");
 
         GameObject go = new GameObject("Spawner<" + typeof(T).ToString() + ">");
-        go.transform.SetParent(c.transform);
+        go.transform.SetParent(holder.transform);
         go.transform.localScale = Vector2.one;
         go.transform.localPosition = Vector2.one;
         _root = go;
@@ -46,7 +46,7 @@ public class Spawner<T> where T: Spawnable {
     {
         GameObject clone = GameObject.Instantiate<GameObject>(_prefab);
         clone.transform.SetParent(_root.transform);
-        clone.name = _prefab.name+" "+(i++);
+        clone.name = _prefab.name+" "+(_cloneCount++);
         T script = clone.GetComponent<T>();
         script.Deleted = true;
 
